@@ -1,0 +1,16 @@
+using UnityEngine;
+
+
+public class Corner4x2x4 : Block
+{
+    private void Start()
+    {
+        Weight = 160;
+    }
+
+    public override void ApplyMaterial()
+    {
+        // Only child Box01 is recoloured; the model must keep that child.
+        transform.Find("Box01").renderer.material = GetMaterial();
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+
+public class GLetter : Block
+{
+    private void Start()
+    {
+        Weight = 50;
+    }
+
+    public override void ApplyMaterial()
+    {
+        // Only child Box02 is recoloured; the model must keep that child.
+        transform.Find("Box02").renderer.material = GetMaterial();
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class HalfRound5x2 : Block
+{
+    private void Start()
+    {
+        Weight = 780;
+    }
+    
+    public override void ApplyMaterial()
+    {
+        // Only child Cylinder01 is recoloured; the model must keep that child.
+        transform.Find("Cylinder01").renderer.material = GetMaterial();
+    }
+}

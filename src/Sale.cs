@@ -1,0 +1,18 @@
+using UnityEngine;
+
+// ReSharper disable RedundantBaseQualifier
+
+[RequireComponent(typeof(Renderer), typeof(TextMesh))]
+public class Sale : MonoBehaviour
+{
+    // ReSharper disable UnusedMember.Local
+
+    private void Awake()
+    {
+        // Copies the material so only this renderer turns red.
+        var m = new Material(base.renderer.material) {color = Color.red};
+        base.renderer.material = m;
+    }
+
+    // ReSharper restore UnusedMember.Local
+}

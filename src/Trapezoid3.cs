@@ -1,0 +1,16 @@
+using UnityEngine;
+
+
+public class Trapezoid3 : Block
+{
+    private void Start()
+    {
+        Weight = 45;
+    }
+
+    public override void ApplyMaterial()
+    {
+        // Only child Box01 is recoloured; the model must keep that child.
+        transform.Find("Box01").renderer.material = GetMaterial();
+    }
+}
