@@ -73,7 +73,7 @@ public class Audio : MonoBehaviour
     /// Makes a throwaway source per call. Level and mute are read from Common once, at start.
     /// Listed sounds are cleaned up by RemoveSound, others by a timed Destroy.
     /// </summary>
-    public void PlayAudioClip(AudioClip clip, Vector3 position, bool addToList, float volume = 1f, bool dontDestroy = false)
+    public void PlayAudioClip(AudioClip clip, Vector3 position = default(Vector3), bool addToList = false, float volume = 1f, bool dontDestroy = false)
     {
         GameObject go = new GameObject("One shot audio");
         go.transform.position = position;

@@ -70,7 +70,6 @@ public class Bonus : MonoBehaviour
         get
         {
             return BonusType == BonusType.Crystal ||
-                   BonusType == BonusType.Minus3Lives ||
                    BonusType == BonusType.Plus2Lives ||
                    BonusType == BonusType.Random;
         }
@@ -90,9 +89,9 @@ public class Bonus : MonoBehaviour
 
     public void Go(Vector3 blockPosition, BonusType type, bool isTutorial = false)
     {
-        // Bonuses are only launched in the AfterMove phase; calls in any other phase are dropped,
+        // Bonuses are only launched in the Play phase; calls in any other phase are dropped,
         // not queued.
-        if (Common.GamePhase != GamePhase.AfterMove)
+        if (Common.GamePhase != GamePhase.Play)
             return;
 
         // Any of these four states means a bonus is on screen or about to be, so the type is
@@ -113,7 +112,8 @@ public class Bonus : MonoBehaviour
         this.DelayedStart(() => _beam.TurnOn(this), 0.3f); //0.3 wait while bonus changing texture
         _trail.Show(blockPosition, this);
 
-        audio.PlayIfNeed(loop:true);
+        audio.loop = true;
+        audio.PlayIfNeed(true);
 
         // Covers the 0.5 second gap before IsMoving turns true, so a second Go in that window is
         // queued too.
@@ -170,9 +170,9 @@ public class Bonus : MonoBehaviour
 
             OnStoped();
         }
-        else if (Common.GamePhase == GamePhase.AfterMove)
+        else if (Common.GamePhase == GamePhase.Play)
         {
-            // Movement pauses while the game is in any phase other than AfterMove, but IsMoving
+            // Movement pauses while the game is in any phase other than Play, but IsMoving
             // stays true.
             transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(transform.localPosition.x, 10, transform.localPosition.z), Time.smoothDeltaTime*0.25f);
 

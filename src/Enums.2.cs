@@ -8,7 +8,7 @@ public enum SkyboxType
     Violet
 }
 
-public enum BannerNetwork { Millenial, Admob, Inneractive, Jumptap }
+public enum BannerNetwork { Millenial, Admob, Inneractive, Jumptap, MyDas }
 
 public enum LevelPack
 {
@@ -32,8 +32,9 @@ public enum Platform
 public enum SocialNetwork
 {
     /// <summary>
-    /// Numbering starts at 1, so Twitter is 2 and All is 3; a default value of 0 names no member.
+    /// Undefined (0) names no network; Facebook starts at 1, so Twitter is 2 and All is 3.
     /// </summary>
+    Undefined = 0,
     Facebook=1,
     Twitter,
     All

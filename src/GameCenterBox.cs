@@ -34,8 +34,8 @@ public class GameCenterBox : DialogBox
         _achievementsButton.SetActiveRecursively(true);
         _leaderboardsButton.SetActiveRecursively(true);
         Title = "Game Center";
-        // Uses the inherited string overload, with "Done" as the dismiss text.
-        Show("Done");
+        // No left button; "Done" is the dismiss text on the right.
+        Show(null, "Done");
     }
 
     #region HUDUI publishers

@@ -32,6 +32,20 @@ public class HUDUI : MonoBehaviour
     private string _showScore;
     private const string ScoreFormat = "Score: {0}";
     public UIButton FreezeButton;
+
+    /// <summary>
+    /// Screen-pixel position of the freeze button: its world position through the UI camera's
+    /// viewport, scaled to the screen.
+    /// </summary>
+    public static Vector2 FreezeButtonPosition
+    {
+        get
+        {
+            var viewport = Instance.UICamera.camera.WorldToViewportPoint(Instance.FreezeButton.transform.position);
+            return new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
+        }
+    }
+
     private UILabel _freezeButtonLabel;
     private List<DockUI> _dockUis;        
     public UILabel CrystalIconLabel;

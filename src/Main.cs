@@ -2,13 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Game.Blocks;
-using Assets.Scripts.Game.Extensions;
-using Assets.Scripts.Game.Utils;
-using Assets.Scripts.GameUI.Messages;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Assets.Scripts.GUI;
 using System.Runtime.CompilerServices;
 
 public class Main : MonoBehaviour
@@ -199,7 +194,7 @@ public class Main : MonoBehaviour
             this.DelayedStart(() => a.Play(), UnityEngine.Random.value);
         }
 
-        if (Common.CurrentLevelPack != LevelPack.Original)
+        if (Common.CurrentLevelPack != LevelPack.General)
         {
             _initialRedBlocksCount = GameObject.FindGameObjectsWithTag("RedFigure").Count();
         }
@@ -215,7 +210,7 @@ public class Main : MonoBehaviour
         _maxDistance = _distance * 1.25f;
         _minDistance = _distance * (DeviceInfo.IsSmallScreen ? 0.25f : 0.5f);
 
-        if ((DeviceInfo.IsTablet && Common.CurrentLevelPack == LevelPack.Original) ||
+        if ((DeviceInfo.IsTablet && Common.CurrentLevelPack == LevelPack.General) ||
             DeviceInfo.IsDesktop)
         {
             _distance = _maxDistance;
@@ -262,7 +257,7 @@ public class Main : MonoBehaviour
             if (Audio.Instance.audio.clip == null || Audio.Instance.audio.clip.name != GameMusic[0].name)
             {
                 Audio.Instance.audio.clip = GameMusic[0];
-                Audio.Instance.audio.PlayIfNeed();
+                Audio.Instance.audio.PlayIfNeed(false);
             }
         }
 
@@ -381,10 +376,10 @@ public class Main : MonoBehaviour
         _freezeBonusCount = Common.IsComplexLevelPack ? 2 : 1;
         // The Original pack has one crystal per level and the other packs have three. Crystals
         // already collected in this level are subtracted, so only the remaining ones are placed.
-        AssignBonuses((Common.CurrentLevelPack == LevelPack.Original ? 1 : 3) - Common.CurrentLevelCrystals);
+        AssignBonuses((Common.CurrentLevelPack == LevelPack.General ? 1 : 3) - Common.CurrentLevelCrystals);
         _lifesPositionAfterHit = _camera.camera.ScreenToWorldPoint(new Vector3(100, Screen.height - 20, _bonusIndicator.transform.localPosition.z + 0.5f)) - _camera.transform.position;
         _crystalPositionAfterHit = _camera.camera.ScreenToWorldPoint(new Vector3(Screen.width*0.5f, Screen.height*0.95f, _bonusIndicator.transform.localPosition.z + 0.5f)) - _camera.transform.position;
-        var fbp = new Vector3(HUD.FreezeButtonPosition.x, HUD.FreezeButtonPosition.y,
+        var fbp = new Vector3(HUDUI.FreezeButtonPosition.x, HUDUI.FreezeButtonPosition.y,
                               (_bonusIndicator.transform.position - _camera.transform.position).magnitude);
 
         var v = _camera.camera.ScreenToWorldPoint(fbp);
@@ -1198,7 +1193,7 @@ public class Main : MonoBehaviour
                 break;
             case BonusType.Crystal:
                 Common.BonusEffecting = BonusEffecting.Lifes;
-                Bonus.MoveTo(_crystalPositionAfterHit, Quaternion.Euler(344, 0, 0), convertDownToOsnova: true);
+                Bonus.MoveTo(_crystalPositionAfterHit, Quaternion.Euler(344, 0, 0));
                 Audio.Click(false);
                 if (Bonus.IsTutorialBonus)
                 {
@@ -1232,7 +1227,7 @@ public class Main : MonoBehaviour
             // skipped.
             if (blocks[i] != null)
             {
-                blocks[i].KillTheBlock(boom: true);
+                blocks[i].KillTheBlock(touch: false);
             }
             yield return new WaitForSeconds(delay);
         }
@@ -1314,7 +1309,7 @@ public class Main : MonoBehaviour
             return;
         }
 
-        Common.BonusEffecting = on ? BonusEffecting.Ice : BonusEffecting.None;
+        Common.BonusEffecting = on ? BonusEffecting.Freeze : BonusEffecting.None;
         Common.IsFreeze = on;
         foreach (var block in Block.GetBlocks())
         {
@@ -1497,7 +1492,7 @@ public class Main : MonoBehaviour
                 PlayerPrefs.SetInt(string.Format("{0}_Stars", Common.CurrentLevelWithOffset + 1), 0);
             }
             int stars;
-            if (Common.CurrentLevelPack == LevelPack.Original)
+            if (Common.CurrentLevelPack == LevelPack.General)
             {
                 // In the Original pack each fall costs one star from 3, but never below 1 star.
                 // Other packs give 6 stars for no falls.
@@ -1656,7 +1651,7 @@ public class Main : MonoBehaviour
                     {
                         _dlgBox.Size = new Vector2(40, 40);
                     }
-                    _dlgBox.Show(null, "OK", fade: true, fadeOut: true);
+                    _dlgBox.Show(null, "OK", tweenScaleAndPosition: true);
                     return;
                 }
 
@@ -1880,7 +1875,7 @@ public class Main : MonoBehaviour
         }
         Audio.Instance.PlayAudioClip(ShuffleBonusSound, Vector3.zero);
 
-        _bonusIndicator.Go(speed: 2.0f, down: 0);
+        _bonusIndicator.Go(time: 2.0f, warningDelay: 0);
 
         var blocks = Block.GetBlocks().ToArray();
 

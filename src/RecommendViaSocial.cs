@@ -181,7 +181,7 @@ public class RecommendViaSocial : MonoBehaviour
 
     private void AuthorizationFailedWindowClosed(UIPageBase sender, object args)
     {
-        if ((int) args == (int) YesNoUIPage.ResultCode.OK)
+        if ((int) args == (int) YesNoUIPage.Results.Yes)
         {
             StartCoroutine(ShowAuthorizationMessage());
         }
@@ -248,7 +248,7 @@ public class RecommendViaSocial : MonoBehaviour
 
     private void WrongURLClosed(UIPageBase sender, object arg)
     {
-        if ((int) arg == (int) YesNoUIPage.ResultCode.OK)
+        if ((int) arg == (int) YesNoUIPage.Results.Yes)
         {
             SocialPostWindowShow();
         }

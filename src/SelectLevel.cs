@@ -306,7 +306,7 @@ public class SelectLevel : MonoBehaviour
 		// started.
 		_toMenu = true;
 
-		Main.LoadScene(wait: true);
+		Main.LoadScene(animate: true);
 
 		CommonObject.DelayedStart(() => Application.LoadLevel("SelectLevelPack"), 0.5f);
 	}

@@ -353,8 +353,8 @@ public class SelectLevelPack : MonoBehaviour
 				// LevelPacks is indexed by page, and the Value switch above is checked against
 				// enum values. Both rely on the order matching.
 				Common.CurrentLevelPack = LevelPacks[_currentLevelPack].LevelPack;
-				// OriginalTowers is always open, whatever its saved availability.
-				if (Common.CurrentLevelPack == LevelPack.OriginalTowers || Common.IsLevelPackAvailable(Common.CurrentLevelPack))
+				// General is always open, whatever its saved availability.
+				if (Common.CurrentLevelPack == LevelPack.General || Common.IsLevelPackAvailable(Common.CurrentLevelPack))
 				{
 					// The modal flag stays set through the flip animation so that taps cannot
 					// start a second load.

@@ -1,0 +1,9 @@
+// Stand-in for HOTween: the Holoville.HOTween.Plugins namespace, which CommonObject imports but
+// does not use. Only the end values of properties are supported, no plugin objects.
+namespace Holoville.HOTween.Plugins
+{
+	internal static class PluginSupport
+	{
+		internal const bool PluginsSupported = false;
+	}
+}
