@@ -323,12 +323,6 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : BoxCollider
-    {
-        public Mesh sharedMesh;
-        public bool convex;
-    }
-
     public class PhysicMaterial : Object
     {
         public float bounciness;

@@ -229,13 +229,13 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades the camera fade texture to the alpha amount (0 clear, 1 opaque) over time seconds.
+	/// Fades the camera fade texture to the alpha amount (0 clear, 1 opaque) over time seconds;
+	/// does nothing while there is no fade texture (before CameraFadeAdd, or after its scene went).
 	/// </summary>
 	public static void CameraFadeTo(float amount, float time)
 	{
 		if (_cameraFade == null)
 		{
-			Debug.LogWarning("iTween.CameraFadeTo: call CameraFadeAdd first");
 			return;
 		}
 		Launch(_cameraFade, Kind.CameraFade, Hash("amount", amount, "time", time));
