@@ -39,7 +39,7 @@ public class Player
 		switch (words[0])
 		{
 			case "click":
-				Click(Find(words[1]));
+				Click(Find(string.Join(" ", words, 1, words.Length - 1))); // names may hold spaces ("1 Menu btn")
 				break;
 			case "drag":
 				Drag(Find(words[1]), Number(words[2]), Number(words[3]));

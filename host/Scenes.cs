@@ -12,6 +12,12 @@ public static partial class Scenes
 	{
 		Builders.Clear();
 		Builders["GameMenu"] = BuildGameMenu;
+		Builders["SelectLevelPack"] = BuildSelectLevelPack;
+		Builders["SelectLevel"] = BuildSelectLevel;
+		Builders["Options"] = BuildOptions;
+		Builders["Help"] = BuildHelp;
+		Builders["Store"] = BuildStore;
+		Builders["Level"] = BuildLevel;
 		Engine.SceneNames.Clear();
 		Engine.SceneNames.AddRange(new[] { "GameMenu", "Options", "Help", "Store", "SelectLevelPack", "SelectLevel" });
 		for (var i = 1; i <= Constants.Game.WholeLevelsCount; i++)

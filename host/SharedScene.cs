@@ -40,8 +40,11 @@ public static partial class Scenes
 		Make("PurchaseService", null, typeof(PurchaseService));
 		var ads = Make("AdsManager", null, typeof(GUITexture), typeof(AdsManager)).GetComponent<AdsManager>();
 		ads.BriritecAdsId = new BriritecAdsId { Play = "play", Amazon = "amazon", AmazonLite = "amazonlite", IOS = "ios", IOSLite = "ioslite", MacOS = "macos", Windows = "windows", Default = "default" };
-		ads.HiddenPosition = new Vector3(0, -1, 0);
-		ads.Position = Vector3.zero;
+		// The banner sits at the bottom centre (viewport x 0.5) and waits below the screen.
+		ads.HiddenPosition = new Vector3(0.5f, -1, 0);
+		ads.Position = new Vector3(0.5f, 0, 0);
+		// ADS_SERVICE (when set) replaces the ad list address format; {0} is the platform's id.
+		ads.BriritecAdsServiceFormat = Environment.GetEnvironmentVariable("ADS_SERVICE") ?? ads.BriritecAdsServiceFormat;
 		ads.PixelInsertMul = new Vector2(-0.5f, 0);
 	}
 

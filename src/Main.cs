@@ -1142,13 +1142,13 @@ public class Main : MonoBehaviour
         switch (Bonus.BonusType)
         {
             case BonusType.Freeze:
-                Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(348, 342, 0));
+                Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(348, 342, 0), false);
                 _bonusIndicator.Go(10, .5f);
                 // The coroutine is started by name so HudOnFreeze can stop it with StopCoroutine.
                 StartCoroutine(FreezeMethodName);
                 break;
             case BonusType.Magnet:
-                Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(0, 247, 10));
+                Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(0, 247, 10), false);
                 _bonusIndicator.Go(10, .5f);
                 StartCoroutine(Magnet());
                 break;
@@ -1172,7 +1172,7 @@ public class Main : MonoBehaviour
                 break;
             case BonusType.ScoreX2:
                 Common.BonusEffecting = BonusEffecting.ScoreX2;
-                Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(350, 327, 7));
+                Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(350, 327, 7), false);
                 _bonusIndicator.Go(10, .5f);
                 StartCoroutine(ScoreX2());
                 break;

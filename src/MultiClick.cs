@@ -34,8 +34,15 @@ public class MultiClick
     /// </summary>
     public bool IsMultiClickMode
     {
-        // Assignments are ignored. Only _isMultiClickMode decides the value.
-        set { }
+        set
+        {
+            if (_isMultiClickMode == value)
+                return;
+            _isMultiClickMode = value;
+            if (!value)
+                BreakBlocks();
+            OnMultiClickStateChanged(value);
+        }
         get
         {
             return _isMultiClickMode;
@@ -52,7 +59,8 @@ public class MultiClick
     /// <param name="block"></param>	
     public void AddBlock(Block block)
     {
-        
+        if (!_blocks.Contains(block))
+            _blocks.Add(block);
     }
 
     /// <summary>

@@ -23,10 +23,19 @@ public class TouchPS : MonoBehaviour
 
 	public void Show(Vector3 position)
 	{
+		CancelInvoke("Clear");
+		_stopping = false;
+		Position(position);
+		particleSystem.Play();
 	}
 
 	public void Stop()
 	{
+		if (_stopping)
+			return;
+		_stopping = true;
+		particleSystem.Stop();
+		Invoke("Clear", particleSystem.startLifetime);
 	}
 
 	private void Clear()

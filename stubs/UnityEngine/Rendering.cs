@@ -560,8 +560,12 @@ namespace UnityEngine
         public Rect pixelInset;
         public RectOffset border = new RectOffset();
 
-        /// <summary>The pixel inset, in screen pixels.</summary>
-        public override Rect GetScreenRect() { return pixelInset; }
+        /// <summary>The pixel inset, in screen pixels, from the object's position in viewport coordinates.</summary>
+        public override Rect GetScreenRect()
+        {
+            Vector3 p = transform.position;
+            return new Rect(p.x * Screen.width + pixelInset.x, p.y * Screen.height + pixelInset.y, pixelInset.width, pixelInset.height);
+        }
     }
 
     public class GUIText : GUIElement
