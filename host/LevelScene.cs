@@ -94,12 +94,14 @@ public static partial class Scenes
 	/// </summary>
 	private static void Slider(GameObject camera)
 	{
-		var slider = Make("TransparencyLevel", camera, new Vector3(0, 0, 3), typeof(InputController), typeof(CustomSlider)).GetComponent<CustomSlider>();
+		var slider = Make("TransparencyLevel", camera, new Vector3(-1.3f, 0, 3), typeof(InputController), typeof(CustomSlider)).GetComponent<CustomSlider>();
 		slider.Camera = camera.camera;
 		slider.OkButtonEnabled = true;
 		slider.TransparentBackground = true;
-		foreach (var (name, tag) in new[] { ("OkButton", "Ok"), ("Slider", "TransparencyLevelSlider"), ("Indicator", "CustomSliderIndicator"), ("Title", "TransparencyLevel") })
-			Make(name, slider.gameObject, typeof(BoxCollider)).tag = tag;
+		slider.OffValue = 1;
+		// The knob slides on the title (the track) from x 0 to 2.6; Ok below, the percent to the right.
+		foreach (var (name, tag, x, y, width) in new[] { ("OkButton", "Ok", 1.3f, -0.8f, 0.4f), ("Slider", "TransparencyLevelSlider", 0f, 0f, 0.4f), ("Indicator", "CustomSliderIndicator", 3.3f, 0f, 0.4f), ("Title", "TransparencyLevel", 1.3f, 0f, 3.2f) })
+			Box(Make(name, slider.gameObject, new Vector3(x, y, 0), typeof(BoxCollider)), new Vector3(width, 0.4f, 0.1f)).gameObject.tag = tag;
 		Make("Text", slider.transform.Find("Indicator").gameObject, typeof(MeshRenderer), typeof(TextMesh));
 		var title = slider.transform.Find("Title").gameObject;
 		title.AddComponent<MeshRenderer>();

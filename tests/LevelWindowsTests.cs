@@ -32,9 +32,11 @@ public class LevelWindowsTests
 	{
 		var lines = new List<string>();
 		var player = new Player(s.PrefsPath, RuntimePlatform.WindowsPlayer, lines.Add);
+		// The game's statics outlive a scene load: set them from this run's prefs, as a fresh start does.
 		Common.LoadLivesCount();
 		Common.LoadAudioPreferences();
 		Common.LoadPreferences();
+		Common.CurrentLevelShowTransparency = true;
 		try
 		{
 			foreach (var command in Start)
@@ -61,7 +63,7 @@ public class LevelWindowsTests
 	public void LevelCompletePaysNewStarsSavesProgressAndItsButtonsLeave(int level, int blues, string button, string scene)
 	{
 		using var s = Level(level);
-		s.Set(level + "_Stars", 1).Set(level + "_Score", 5).Set("CollectedCrystals", 4);
+		s.Set(level + "_Stars", 1).Set(level + "_Score", 5).Set("CollectedCrystals", 4).Set("QuizEnabled", 0);
 		var clicks = Enumerable.Range(1, blues).Select(i => "click Blue" + i).Concat(new[] { "click Green1", "wait 0.5", "click Green1", "show" });
 		var watch = Enumerable.Range(0, 30).SelectMany(i => new[] { "wait 0.3", "show" });
 		s.Run(Commands(clicks.Concat(watch).Concat(new[] { "click " + button, "wait 2" }).ToArray()));
@@ -119,27 +121,28 @@ public class LevelWindowsTests
 	public void RestartReloadsTheLevelWithTheStatsOfItsStart()
 	{
 		using var s = Level(5);
-		s.Run(Commands("click Blue1", "click Blue2", "click Blue3", "click Blue4", "click Blue5", "click Blue6", "wait 1.5", "click Bonus", "wait 3", "click Red1", "wait 0.5", "show", "click Flare", "click RestartButton", "wait 3", "show"));
+		s.Set("Freezes", 2);
+		s.Run(Commands("click Red1", "click Blue1", "click Blue2", "click FreezeButton", "wait 0.5", "show", "click Flare", "click RestartButton", "wait 3", "show"));
 		var shows = s.Output.Split("Scene: Level005").Skip(1).ToArray();
 		Assert.Contains("LivesLabel: 9", shows[0]);
-		Assert.Contains("CrystalsLabel: 1", shows[0]);
-		Assert.Contains("ScoreLabel: Score: 50", shows[0]);
+		Assert.Contains("ScoreLabel: Score: 10", shows[0]);
+		Assert.Contains("Flurry: Freeze_Invoked {Level=5}", s.Output);
 		Assert.Contains("Flurry: Level_Restarted {Level=5}", s.Output);
 		Assert.Equal(2, s.Lines.Count(l => l == "Load scene: Level005"));
 		Assert.Contains("LivesLabel: 10", shows[1]);
-		Assert.Contains("CrystalsLabel: 0", shows[1]);
 		Assert.Contains("ScoreLabel: Score: 0", shows[1]);
+		Assert.Contains("FreezeLabel: 2", shows[1]);
 		Assert.Equal(10, s.GetInt("CollectedLives"));
-		Assert.Equal(0, s.GetInt("CollectedCrystals"));
+		Assert.Equal(2, s.GetInt("Freezes"));
 	}
 
 	[Theory]
-	[InlineData("PauseMenu", "GameMenu")]
-	[InlineData("PauseLevels", "SelectLevel")]
-	[InlineData("PauseStore", "Store")]
-	public void PauseWindowResumesTogglesSoundSetsOpacityAndLeaves(string button, string scene)
+	[InlineData(5, "PauseMenu", "GameMenu")]
+	[InlineData(5, "PauseLevels", "SelectLevel")]
+	[InlineData(61, "PauseStore", "Store")]
+	public void PauseWindowResumesTogglesSoundSetsOpacityAndLeaves(int level, string button, string scene)
 	{
-		using var s = Level(5);
+		using var s = Level(level);
 		InLevel(s, (player, lines) =>
 		{
 			// Losing focus during play opens the window once.
@@ -147,9 +150,16 @@ public class LevelWindowsTests
 			Engine.SendApplicationPause(true);
 			player.Command("wait 0.5");
 			var show = Player.Show();
-			Assert.Contains("LevelLabel: Level 1-5", show);
+			Assert.Contains(level > 60 ? "LevelLabel: Level 2-1" : "LevelLabel: Level 1-5", show);
 			Assert.Contains("Label: Resume", show);
-			Assert.DoesNotContain("Label: Quiz", show);
+			// The Quiz toggle only on the levels with a tower quiz.
+			Assert.Equal(level > 60, show.Contains("Label: Quiz"));
+			if (level > 60)
+			{
+				player.Command("click PauseQuiz");
+				Assert.False(Common.QuizEnabled);
+				Assert.Contains("Flurry: Settings_Clicked {Level=61, Button=QuizOption}", lines);
+			}
 			Assert.Equal(GamePhase.Pause, Common.GamePhase);
 			Assert.Null(GameObject.Find("PauseMusic/Sprite (RedCross)"));
 			player.Command("click PauseMusic");
@@ -159,7 +169,7 @@ public class LevelWindowsTests
 			player.Command("click PauseResume");
 			player.Command("wait 0.5");
 			Assert.Equal(GamePhase.Play, Common.GamePhase);
-			Assert.DoesNotContain("LevelLabel: Level 1-5", Player.Show());
+			Assert.DoesNotContain(Player.Show(), l => l.StartsWith("LevelLabel: Level "));
 			Assert.Equal(0, PlayerPrefs.GetInt("Music"));
 			Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
 
@@ -168,19 +178,19 @@ public class LevelWindowsTests
 			player.Command("click PauseOpacity");
 			Assert.Contains("Text: 50%", Player.Show());
 			player.Command("drag TransparencyLevel/Slider 100 0");
-			var level = Common.TransparencyLevel;
-			Assert.True(level > 0.5f, "level " + level);
-			Assert.Equal(level, CommonObject.Instance.DesktopBlocksMaterials[0].color.a);
+			var opacity = Common.TransparencyLevel;
+			Assert.True(opacity > 0.5f, "opacity " + opacity);
+			Assert.Equal(opacity, GameObject.Find("Blue1").GetComponentInChildren<Renderer>().sharedMaterial.color.a);
 			player.Command("click TransparencyLevel/Indicator");
 			Assert.False(Common.Transparency);
 			Assert.Contains("Text: ON", Player.Show());
 			player.Command("click TransparencyLevel/Indicator");
 			Assert.True(Common.Transparency);
-			Assert.Equal(level, Common.TransparencyLevel);
+			Assert.Equal(opacity, Common.TransparencyLevel);
 			player.Command("click OkButton");
 			player.Command("wait 0.5");
 			Assert.Equal(GamePhase.Play, Common.GamePhase);
-			Assert.Equal(level, PlayerPrefs.GetFloat("TransparencyLevel"));
+			Assert.Equal(opacity, PlayerPrefs.GetFloat("TransparencyLevel"));
 
 			player.Command("click Flare");
 			player.Command("click PauseButton");
@@ -205,10 +215,17 @@ public class LevelWindowsTests
 		Assert.Equal("Load scene: Store", s.Lines.Last(l => l.StartsWith("Load scene:")));
 	}
 
-	[Fact]
-	public void LowFrameRateOffersOpaqueBlocksAndSavesTheTickedChoice()
+	/// <summary>
+	/// On a desktop the offer comes past level 3: Yes with the box ticked turns the blocks opaque
+	/// for good; No keeps them see-through and saves nothing.
+	/// </summary>
+	[Theory]
+	[InlineData(3, null)]
+	[InlineData(4, "Button1")]
+	[InlineData(5, "Button2")]
+	public void LowFrameRateOffersOpaqueBlocksAndSavesTheTickedChoice(int level, string answer)
 	{
-		using var s = Level(5);
+		using var s = Level(level);
 		InLevel(s, (player, lines) =>
 		{
 			var box = GameObject.Find("Blue1").GetComponentInChildren<Renderer>();
@@ -216,17 +233,19 @@ public class LevelWindowsTests
 			for (var i = 0; i < 30 && Common.GamePhase == GamePhase.Play; i++)
 				Engine.Frame(0.1f);
 			player.Command("wait 0.5");
-			Assert.Equal(GamePhase.Pause, Common.GamePhase);
 			var show = Player.Show();
-			Assert.Contains("2-Message: Would you like to improve 3D performance by turning Block Opacity On?", show);
+			Assert.Equal(answer != null, show.Contains("2-Message: Would you like to improve 3D performance by turning Block Opacity On?"));
+			Assert.Equal(answer != null ? GamePhase.Pause : GamePhase.Play, Common.GamePhase);
+			if (answer == null)
+				return;
 			Assert.Contains("Label: Do not show again", show);
-			player.Command("click Checkbox");
-			player.Command("click Button1");
+			if (answer == "Button1")
+				player.Command("click Checkbox");
+			player.Command("click " + answer);
 			Assert.Equal(GamePhase.Play, Common.GamePhase);
-			Assert.StartsWith("Mobile", box.material.name);
-			Assert.Equal(1, PlayerPrefs.GetInt("TransparencyDontShowAgain"));
-			Assert.Equal(0, PlayerPrefs.GetInt("Transparency"));
-			Assert.Equal(1f, PlayerPrefs.GetFloat("TransparencyLevel"));
+			Assert.StartsWith(answer == "Button1" ? "Mobile" : "Desktop", box.material.name);
+			Assert.Equal(answer == "Button1", PlayerPrefs.HasKey("TransparencyDontShowAgain"));
+			Assert.Equal(answer == "Button1" ? 1f : 0.5f, PlayerPrefs.GetFloat("TransparencyLevel", 0.5f));
 		});
 	}
 }
