@@ -83,7 +83,7 @@ public class MainMenuTests
 		using (var s = new Session())
 		{
 			var player = new Player(s.PrefsPath, RuntimePlatform.WindowsPlayer, _ => { });
-			player.Command("wait 2");
+			player.Command("wait 1");
 			var cube = Object.FindObjectsOfType(typeof(SimpleBlock)).Cast<SimpleBlock>().First();
 			player.Click(cube.gameObject);
 			Assert.True(cube == null);

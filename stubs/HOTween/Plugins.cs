@@ -2,8 +2,4 @@
 // does not use. Only the end values of properties are supported, no plugin objects.
 namespace Holoville.HOTween.Plugins
 {
-	internal static class PluginSupport
-	{
-		internal const bool PluginsSupported = false;
-	}
 }

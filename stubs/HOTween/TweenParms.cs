@@ -1,6 +1,5 @@
 // Stand-in for HOTween: the tween settings (TweenParms), the option enums, the callback delegate and
 // the easing curves.
-using System;
 using System.Collections.Generic;
 
 namespace Holoville.HOTween

@@ -42,9 +42,6 @@ public class UICheckbox : MonoBehaviour
 		set { mChecked = value; }
 	}
 
-	/// <summary>
-	/// A click toggles the box.
-	/// </summary>
 	protected virtual void OnClick()
 	{
 		if (enabled)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: audio (AudioClip with a length, AudioSource that "plays" for that long in real time, AudioListener) - nothing is heard
+// Stand-in for the Unity engine: audio (AudioClip with a length, AudioSource that "plays" for that long in real time) - nothing is heard
 using System;
 
 namespace UnityEngine
@@ -15,37 +15,15 @@ namespace UnityEngine
         }
 
         public float length { get { return m_length; } }
-        public int frequency { get { return 44100; } }
-        public int channels { get { return 2; } }
-        public int samples { get { return (int)(m_length * 44100f); } }
-        public bool isReadyToPlay { get { return true; } }
     }
 
-    public enum AudioRolloffMode
-    {
-        Logarithmic = 0,
-        Linear = 1,
-        Custom = 2
-    }
-
-    /// <summary>isPlaying is true from Play until the clip's length has passed in real time (or forever when looping), or Stop/Pause.</summary>
+    /// <summary>isPlaying is true from Play until the clip's length has passed in real time (or forever when looping), or Pause.</summary>
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
         private float m_volume = 1f;
-        public float pitch = 1f;
         public bool mute;
         public bool loop;
-        public bool playOnAwake = true;
-        public bool ignoreListenerVolume;
-        public bool ignoreListenerPause;
-        public bool bypassEffects;
-        public int priority = 128;
-        public float panLevel = 1f;
-        public float pan;
-        public float minDistance = 1f;
-        public float maxDistance = 500f;
-        public AudioRolloffMode rolloffMode;
         [NonSerialized] private bool m_playing;
         [NonSerialized] private bool m_paused;
         [NonSerialized] private float m_start;     // real time the clip (re)started at position 0
@@ -101,41 +79,11 @@ namespace UnityEngine
             m_start = Time.realtimeSinceStartup + delay / 44100f;
         }
 
-        public void PlayDelayed(float delay)
-        {
-            m_paused = false;
-            m_playing = true;
-            m_start = Time.realtimeSinceStartup + delay;
-        }
-
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
-
-        public void Stop()
-        {
-            m_playing = false;
-            m_paused = false;
-        }
-
         public void Pause()
         {
             if (!m_playing || m_paused) return;
             m_pausedAt = time;
             m_paused = true;
         }
-
-        public void UnPause()
-        {
-            if (m_paused) Play();
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

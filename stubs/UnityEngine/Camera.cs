@@ -3,15 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public sealed class Camera : Behaviour
     {
         private float m_aspect = -1f;
@@ -21,15 +12,9 @@ namespace UnityEngine
         public float farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
-        public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
         public float far { get { return farClipPlane; } set { farClipPlane = value; } }
-        public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
 
         /// <summary>Width over height; the screen's unless set.</summary>
         public float aspect
@@ -37,8 +22,6 @@ namespace UnityEngine
             get { return m_aspect > 0f ? m_aspect : (float)Screen.width / Math.Max(1, Screen.height); }
             set { m_aspect = value; }
         }
-
-        public void ResetAspect() { m_aspect = -1f; }
 
         public Rect pixelRect
         {
@@ -48,9 +31,6 @@ namespace UnityEngine
                 rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height);
             }
         }
-
-        public float pixelWidth { get { return pixelRect.width; } }
-        public float pixelHeight { get { return pixelRect.height; } }
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
@@ -64,25 +44,6 @@ namespace UnityEngine
         }
 
         public static Camera mainCamera { get { return main; } }
-
-        public static Camera current { get { return null; } }
-
-        public static Camera[] allCameras
-        {
-            get { return Engine.s_cameras.FindAll(c => !c.m_destroyed && c.m_enabled && c.m_gameObject.IsLive).ToArray(); }
-        }
-
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get
-            {
-                // Unity's camera space looks down -z.
-                Matrix4x4 m = Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, -1f));
-                return m.inverse;
-            }
-        }
-
-        public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
         // ---- conversions: camera-local space has x right, y up, z forward ----
 
@@ -154,7 +115,5 @@ namespace UnityEngine
         {
             return ViewportPointToRay(ScreenToViewportPoint(position));
         }
-
-        public void Render() { }
     }
 }

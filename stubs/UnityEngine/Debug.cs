@@ -10,37 +10,16 @@ namespace UnityEngine
         private static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Engine.Print(Text(message)); }
-        public static void Log(object message, Object context) { Engine.Print(Text(message)); }
         public static void LogWarning(object message) { Engine.Print("Warning: " + Text(message)); }
-        public static void LogWarning(object message, Object context) { Engine.Print("Warning: " + Text(message)); }
         public static void LogError(object message) { Engine.Print("Error: " + Text(message)); }
-        public static void LogError(object message, Object context) { Engine.Print("Error: " + Text(message)); }
-        public static void LogException(Exception exception) { Engine.LogException(exception); }
-        public static void LogException(Exception exception, Object context) { Engine.LogException(exception); }
 
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void Break() { }
     }
 
     public static class Random
     {
         private static int s_seed = Environment.TickCount;
         private static System.Random s_rng = new System.Random(s_seed);
-
-        public static int seed
-        {
-            get { return s_seed; }
-            set
-            {
-                s_seed = value;
-                s_rng = new System.Random(value);
-            }
-        }
 
         /// <summary>In [0, 1], both ends included.</summary>
         public static float value { get { return (float)(s_rng.Next(0, (1 << 24) + 1) / (double)(1 << 24)); } }
@@ -69,35 +48,6 @@ namespace UnityEngine
                     if (v.sqrMagnitude <= 1f) return v;
                 }
             }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = insideUnitSphere;
-                    if (v.sqrMagnitude > 1e-4f) return v.normalized;
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
         }
     }
 }

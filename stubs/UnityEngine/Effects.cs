@@ -8,8 +8,6 @@ namespace UnityEngine
     public enum WrapMode
     {
         Default = 0,
-        Once = 1,
-        Clamp = 1,
         Loop = 2,
         PingPong = 4,
         ClampForever = 8
@@ -21,17 +19,9 @@ namespace UnityEngine
         StopAll = 4
     }
 
-    public enum QueueMode
-    {
-        CompleteOthers = 0,
-        PlayNow = 2
-    }
-
     public sealed class AnimationClip : Object
     {
         private float m_length;
-
-        public AnimationClip() { }
 
         /// <summary>For the host: a named clip of the given length in seconds.</summary>
         public AnimationClip(string name, float length)
@@ -41,13 +31,11 @@ namespace UnityEngine
         }
 
         public float length { get { return m_length; } }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
     }
 
     public sealed class AnimationState
     {
-        internal Animation m_animation;
         internal bool m_playing;
 
         public string name { get; set; }
@@ -55,33 +43,18 @@ namespace UnityEngine
         public float length { get { return Object.IsNull(clip) ? 0f : clip.length; } }
         public float speed { get; set; } = 1f;
         public float time { get; set; }
-        public float weight { get; set; } = 1f;
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
 
-        public bool enabled
-        {
-            get { return m_playing; }
-            set { m_playing = value; }
-        }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
-        }
-
-        internal AnimationState CopyFor(Animation owner)
+        internal AnimationState Copy()
         {
             return new AnimationState
             {
-                m_animation = owner,
                 name = name,
                 clip = clip,
                 speed = speed,
                 layer = layer,
-                wrapMode = wrapMode,
-                weight = weight
+                wrapMode = wrapMode
             };
         }
     }
@@ -92,7 +65,6 @@ namespace UnityEngine
         private List<AnimationState> m_states = new List<AnimationState>();
         public AnimationClip clip;
         public bool playAutomatically = true;
-        public bool animatePhysics;
         public WrapMode wrapMode = WrapMode.Default;
         [NonSerialized] private bool m_autoPlayed;
 
@@ -103,29 +75,11 @@ namespace UnityEngine
             AnimationState s = this[newName];
             if (s == null)
             {
-                s = new AnimationState { m_animation = this, name = newName };
+                s = new AnimationState { name = newName };
                 m_states.Add(s);
             }
             s.clip = clip;
             s.wrapMode = clip.wrapMode;
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            m_states.RemoveAll(s => s.name == clipName);
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            m_states.RemoveAll(s => ReferenceEquals(s.clip, clip));
-        }
-
-        public int GetClipCount() { return m_states.Count; }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = this[name];
-            return s == null ? null : s.clip;
         }
 
         public AnimationState this[string name]
@@ -136,22 +90,6 @@ namespace UnityEngine
                     if (s.name == name) return s;
                 return null;
             }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                foreach (AnimationState s in m_states)
-                    if (s.m_playing) return true;
-                return false;
-            }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.m_playing;
         }
 
         private AnimationState DefaultState()
@@ -195,28 +133,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-        public void Blend(string animation) { }
-        public void Blend(string animation, float targetWeight) { }
-        public void Blend(string animation, float targetWeight, float fadeLength) { }
-
-        public AnimationState PlayQueued(string animation)
-        {
-            if (!isPlaying) Play(animation);
-            return this[animation];
-        }
-
-        public void Stop()
-        {
-            foreach (AnimationState s in m_states)
-            {
-                s.m_playing = false;
-                s.time = 0f;
-            }
-        }
-
         public void Stop(string name)
         {
             AnimationState s = this[name];
@@ -224,19 +140,6 @@ namespace UnityEngine
             s.m_playing = false;
             s.time = 0f;
         }
-
-        public void Rewind()
-        {
-            foreach (AnimationState s in m_states) s.time = 0f;
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null) s.time = 0f;
-        }
-
-        public void Sample() { }
 
         public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
 
@@ -264,21 +167,9 @@ namespace UnityEngine
         internal override void AfterClone()
         {
             List<AnimationState> copies = new List<AnimationState>();
-            foreach (AnimationState s in m_states) copies.Add(s.CopyFor(this));
+            foreach (AnimationState s in m_states) copies.Add(s.Copy());
             m_states = copies;
         }
-    }
-
-    public struct Particle
-    {
-        public Vector3 position { get; set; }
-        public Vector3 velocity { get; set; }
-        public float energy { get; set; }
-        public float startEnergy { get; set; }
-        public float size { get; set; }
-        public float rotation { get; set; }
-        public float angularVelocity { get; set; }
-        public Color color { get; set; }
     }
 
     /// <summary>Counts of live particles, each batch dying after its energy (seconds of game time).</summary>
@@ -328,40 +219,21 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool emit = true;
-        public float minSize = 0.1f;
-        public float maxSize = 0.1f;
         public float minEnergy = 3f;
         public float maxEnergy = 3f;
         public float minEmission = 50f;
         public float maxEmission = 50f;
-        public float emitterVelocityScale = 0.05f;
-        public Vector3 worldVelocity;
-        public Vector3 localVelocity;
-        public Vector3 rndVelocity;
-        public bool useWorldSpace = true;
         [NonSerialized] private ParticleCounter m_counter = new ParticleCounter();
 
         private float Energy { get { return (minEnergy + maxEnergy) * 0.5f; } }
 
         public int particleCount { get { return m_counter.Count; } }
 
-        public Particle[] particles
-        {
-            get { return new Particle[particleCount]; }
-            set { }
-        }
-
         public void Emit()
         {
             int n = Mathf.RoundToInt(Random.Range(Math.Min(minEmission, maxEmission), Math.Max(minEmission, maxEmission)));
             m_counter.Add(n, Energy);
         }
-
-        public void Emit(int count) { m_counter.Add(count, Energy); }
-
-        public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { m_counter.Add(1, energy); }
-
-        public void ClearParticles() { m_counter.Clear(); }
 
         internal override void EngineTick(float dt)
         {
@@ -373,60 +245,33 @@ namespace UnityEngine
         internal override void AfterClone() { m_counter = new ParticleCounter(); }
     }
 
-    public class EllipsoidParticleEmitter : ParticleEmitter
-    {
-        public Vector3 ellipsoid = Vector3.one;
-        public float minEmitterRange;
-    }
-
     public class ParticleAnimator : Component
     {
-        public bool doesAnimateColor = true;
         public Color[] colorAnimation = new Color[] { Color.white, Color.white, Color.white, Color.white, Color.white };
-        public Vector3 worldRotationAxis;
-        public Vector3 localRotationAxis;
-        public Vector3 rndForce;
-        public Vector3 force;
-        public float sizeGrow;
-        public float damping = 1f;
-        public bool autodestruct;
     }
 
     public class ParticleRenderer : Renderer
     {
-        public float lengthScale = 2f;
-        public float velocityScale;
-        public float maxParticleSize = 0.25f;
     }
 
     /// <summary>Counts only: Play emits emissionRate particles a second, each living startLifetime seconds.</summary>
     public class ParticleSystem : Component
     {
         public float startLifetime = 5f;
-        public float startSpeed = 5f;
-        public float startSize = 1f;
-        public float startRotation;
-        public Color startColor = Color.white;
         public float emissionRate = 10f;
         public bool enableEmission = true;
         public float duration = 5f;
         public bool loop = true;
         public bool playOnAwake = true;
         public float playbackSpeed = 1f;
-        public float startDelay;
-        public float gravityModifier;
         public int maxParticles = 1000;
         [NonSerialized] private ParticleCounter m_counter = new ParticleCounter();
         [NonSerialized] private bool m_playing;
-        [NonSerialized] private bool m_paused;
         [NonSerialized] private bool m_autoPlayed;
         [NonSerialized] private float m_time;
 
-        public bool isPlaying { get { return m_playing && !m_paused; } }
-        public bool isStopped { get { return !m_playing && !m_paused; } }
-        public bool isPaused { get { return m_paused; } }
+        public bool isPlaying { get { return m_playing; } }
         public int particleCount { get { return Math.Min(m_counter.Count, maxParticles); } }
-        public float time { get { return m_time; } set { m_time = value; } }
 
         public void Play() { Play(true); }
 
@@ -435,7 +280,6 @@ namespace UnityEngine
             m_autoPlayed = true;
             if (!m_playing) m_time = 0f;
             m_playing = true;
-            m_paused = false;
             if (withChildren) ForChildren(p => p.Play(false));
         }
 
@@ -445,16 +289,7 @@ namespace UnityEngine
         {
             m_autoPlayed = true;
             m_playing = false;
-            m_paused = false;
             if (withChildren) ForChildren(p => p.Stop(false));
-        }
-
-        public void Pause() { Pause(true); }
-
-        public void Pause(bool withChildren)
-        {
-            if (m_playing) m_paused = true;
-            if (withChildren) ForChildren(p => p.Pause(false));
         }
 
         public void Clear() { Clear(true); }
@@ -466,13 +301,6 @@ namespace UnityEngine
         }
 
         public void Emit(int count) { m_counter.Add(count, startLifetime); }
-
-        public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { m_counter.Add(1, lifetime); }
-
-        public void Simulate(float t) { EngineTick(t); }
-
-        public bool IsAlive() { return isPlaying || particleCount > 0; }
-        public bool IsAlive(bool withChildren) { return IsAlive(); }
 
         private void ForChildren(Action<ParticleSystem> action)
         {
@@ -487,7 +315,6 @@ namespace UnityEngine
                 m_autoPlayed = true;
                 if (playOnAwake) Play(false);
             }
-            if (m_paused) return;
             dt *= playbackSpeed;
             m_counter.Advance(dt);
             if (!m_playing) return;

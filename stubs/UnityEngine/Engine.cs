@@ -52,18 +52,13 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> s_rawKeys = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_curKeys = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_prevKeys = new HashSet<KeyCode>();
-        internal static Vector3 s_lastMouse;
-        internal static Vector3 s_mouseDelta;
 
         // time
         internal static float s_time;
         internal static float s_deltaTime;
-        internal static float s_unscaledDeltaTime;
         internal static float s_smoothDeltaTime;
         internal static float s_timeScale = 1f;
-        internal static float s_fixedDeltaTime = 0.02f;
         internal static float s_realtime;
-        internal static float s_levelLoadTime;
         internal static int s_frameCount;
 
         // scenes
@@ -71,7 +66,6 @@ namespace UnityEngine
         internal static int s_loadedLevel;
         internal static string s_pendingLevel;
         internal static bool s_building;
-        internal static bool s_loading;
 
         internal enum Phase
         {
@@ -109,9 +103,6 @@ namespace UnityEngine
 
         /// <summary>Sends OnApplicationPause(paused) to the scripts, as the player does when the app goes to the background.</summary>
         public static void SendApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
-
-        /// <summary>Sends OnApplicationFocus(focused) to the scripts.</summary>
-        public static void SendApplicationFocus(bool focused) { Broadcast("OnApplicationFocus", focused); }
 
         internal static void Broadcast(string message, object arg)
         {
@@ -165,12 +156,9 @@ namespace UnityEngine
 
             s_time = 0f;
             s_deltaTime = 0f;
-            s_unscaledDeltaTime = 0f;
             s_smoothDeltaTime = 0f;
             s_timeScale = 1f;
-            s_fixedDeltaTime = 0.02f;
             s_realtime = 0f;
-            s_levelLoadTime = 0f;
             s_frameCount = 0;
 
             Array.Clear(s_rawButtons, 0, s_rawButtons.Length);
@@ -180,8 +168,6 @@ namespace UnityEngine
             s_curKeys.Clear();
             s_prevKeys.Clear();
             MousePosition = Vector3.zero;
-            s_lastMouse = Vector3.zero;
-            s_mouseDelta = Vector3.zero;
             MouseWheel = 0f;
             Touches = new Touch[0];
             Input.s_multiTouchEnabled = true;
@@ -205,54 +191,45 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             Print("Load scene: " + name);
-            s_loading = true;
+            foreach (GameObject go in s_gameObjects.ToArray())
+            {
+                if (go.m_destroyed || go.m_isPrefab) continue;
+                if (!ReferenceEquals(go.m_transform.m_parent, null)) continue;
+                if (go.m_dontDestroyOnLoad) continue;
+                DestroyGameObjectNow(go);
+            }
+            Compact();
+
+            int index = SceneNames.IndexOf(name);
+            if (index < 0)
+            {
+                SceneNames.Add(name);
+                index = SceneNames.Count - 1;
+            }
+            s_loadedLevel = index;
+            s_loadedLevelName = name;
+
+            s_building = true;
             try
             {
-                foreach (GameObject go in s_gameObjects.ToArray())
-                {
-                    if (go.m_destroyed || go.m_isPrefab) continue;
-                    if (!ReferenceEquals(go.m_transform.m_parent, null)) continue;
-                    if (go.m_dontDestroyOnLoad) continue;
-                    DestroyGameObjectNow(go);
-                }
-                Compact();
-
-                int index = SceneNames.IndexOf(name);
-                if (index < 0)
-                {
-                    SceneNames.Add(name);
-                    index = SceneNames.Count - 1;
-                }
-                s_loadedLevel = index;
-                s_loadedLevelName = name;
-                s_levelLoadTime = s_time;
-
-                s_building = true;
-                try
-                {
-                    Action<string> builder = SceneBuilder;
-                    if (builder != null) builder(name);
-                }
-                finally
-                {
-                    s_building = false;
-                }
-
-                foreach (GameObject go in s_gameObjects.ToArray())
-                {
-                    if (go.m_destroyed) continue;
-                    foreach (Component c in go.m_components.ToArray())
-                    {
-                        MonoBehaviour mb = c as MonoBehaviour;
-                        if (!ReferenceEquals(mb, null)) Sync(mb);
-                    }
-                }
-                Broadcast("OnLevelWasLoaded", index);
+                Action<string> builder = SceneBuilder;
+                if (builder != null) builder(name);
             }
             finally
             {
-                s_loading = false;
+                s_building = false;
             }
+
+            foreach (GameObject go in s_gameObjects.ToArray())
+            {
+                if (go.m_destroyed) continue;
+                foreach (Component c in go.m_components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    if (!ReferenceEquals(mb, null)) Sync(mb);
+                }
+            }
+            Broadcast("OnLevelWasLoaded", index);
         }
 
         /// <summary>One frame of dt seconds of real time (dt * Time.timeScale of game time).</summary>
@@ -260,7 +237,6 @@ namespace UnityEngine
         {
             if (dt < 0f) dt = 0f;
             s_frameCount++;
-            s_unscaledDeltaTime = dt;
             s_realtime += dt;
             s_deltaTime = dt * s_timeScale;
             s_time += s_deltaTime;
@@ -273,8 +249,6 @@ namespace UnityEngine
             s_prevKeys.UnionWith(s_curKeys);
             s_curKeys.Clear();
             s_curKeys.UnionWith(s_rawKeys);
-            s_mouseDelta = MousePosition - s_lastMouse;
-            s_lastMouse = MousePosition;
             MouseEvents.Process();
 
             s_phase = Phase.FixedUpdate;

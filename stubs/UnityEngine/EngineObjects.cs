@@ -42,7 +42,6 @@ namespace UnityEngine
             if (!ReferenceEquals(col, null)) s_colliders.Add(col);
         }
 
-        /// <summary>Drops destroyed entries from the registries.</summary>
         internal static void Compact()
         {
             s_gameObjects.RemoveAll(g => g.m_destroyed);
@@ -479,17 +478,15 @@ namespace UnityEngine
 
         // ---- SendMessage ----
 
-        internal static bool SendMessageTo(GameObject go, string methodName, object value)
+        internal static void SendMessageTo(GameObject go, string methodName, object value)
         {
-            if (go.m_destroyed || !go.activeInHierarchy) return false;
-            bool received = false;
+            if (go.m_destroyed || !go.activeInHierarchy) return;
             foreach (Component c in go.m_components.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (ReferenceEquals(mb, null) || mb.m_destroyed) continue;
-                received |= Messages.Send(mb, methodName, value);
+                Messages.Send(mb, methodName, value);
             }
-            return received;
         }
 
         // ---- mouse messages (OnMouseDown etc.) ----

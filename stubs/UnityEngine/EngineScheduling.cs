@@ -84,13 +84,10 @@ namespace UnityEngine
                 return m == null ? null : Invoke(mb, m, null);
             }
 
-            /// <summary>Calls the method if the behaviour has it; true if it had it.</summary>
-            internal static bool Send(MonoBehaviour mb, string name, object arg)
+            internal static void Send(MonoBehaviour mb, string name, object arg)
             {
                 MethodInfo m = Find(mb.GetType(), name, arg != null);
-                if (m == null) return false;
-                Invoke(mb, m, arg);
-                return true;
+                if (m != null) Invoke(mb, m, arg);
             }
 
             internal static IEnumerator InvokeForEnumerator(MonoBehaviour mb, string name, object arg)
@@ -111,7 +108,6 @@ namespace UnityEngine
                 foreach (Coroutine co in s_list)
                 {
                     co.m_finished = true;
-                    co.m_stopped = true;
                 }
                 s_list.Clear();
             }
@@ -129,7 +125,6 @@ namespace UnityEngine
                 {
                     Print("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                     co.m_finished = true;
-                    co.m_stopped = true;
                     return co;
                 }
                 s_list.Add(co);
@@ -226,7 +221,6 @@ namespace UnityEngine
             private static void Kill(Coroutine co)
             {
                 co.m_finished = true;
-                co.m_stopped = true;
             }
 
             internal static void RunPhase(Phase phase)
@@ -278,20 +272,9 @@ namespace UnityEngine
                 foreach (Coroutine co in s_list)
                     if (ReferenceEquals(co.m_owner, owner) && co.m_methodName != null && co.m_methodName == methodName) Kill(co);
             }
-
-            internal static void StopByRoutine(MonoBehaviour owner, IEnumerator routine)
-            {
-                foreach (Coroutine co in s_list)
-                    if (ReferenceEquals(co.m_owner, owner) && ReferenceEquals(co.m_routine, routine)) Kill(co);
-            }
-
-            internal static void Stop(Coroutine co)
-            {
-                if (co != null) Kill(co);
-            }
         }
 
-        /// <summary>MonoBehaviour.Invoke and InvokeRepeating, run after Update in game time.</summary>
+        /// <summary>MonoBehaviour.Invoke, run after Update in game time.</summary>
         internal static class Invokes
         {
             private sealed class Entry
@@ -299,7 +282,6 @@ namespace UnityEngine
                 public MonoBehaviour Owner;
                 public string Method;
                 public float Time;
-                public float Repeat;
                 public bool Cancelled;
             }
 
@@ -307,9 +289,9 @@ namespace UnityEngine
 
             internal static void Clear() { s_list.Clear(); }
 
-            internal static void Add(MonoBehaviour owner, string method, float delay, float repeat)
+            internal static void Add(MonoBehaviour owner, string method, float delay)
             {
-                s_list.Add(new Entry { Owner = owner, Method = method, Time = s_time + Math.Max(0f, delay), Repeat = repeat });
+                s_list.Add(new Entry { Owner = owner, Method = method, Time = s_time + Math.Max(0f, delay) });
             }
 
             internal static void Cancel(MonoBehaviour owner, string method)
@@ -317,13 +299,6 @@ namespace UnityEngine
                 foreach (Entry e in s_list)
                     if (ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method)) e.Cancelled = true;
                 s_list.RemoveAll(e => e.Cancelled);
-            }
-
-            internal static bool IsInvoking(MonoBehaviour owner, string method)
-            {
-                foreach (Entry e in s_list)
-                    if (!e.Cancelled && ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method)) return true;
-                return false;
             }
 
             internal static void Run()
@@ -337,8 +312,7 @@ namespace UnityEngine
                         continue;
                     }
                     if (s_time < e.Time) continue;
-                    if (e.Repeat > 0f) e.Time = Math.Max(e.Time + e.Repeat, s_time + 1e-6f);
-                    else e.Cancelled = true;
+                    e.Cancelled = true;
                     if (e.Owner.m_gameObject.IsLive) Messages.Call(e.Owner, e.Method);
                 }
                 s_list.RemoveAll(e => e.Cancelled);

@@ -14,8 +14,6 @@ namespace UnityEngine
         internal bool m_dying;
         private string m_tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             m_name = name ?? "";
@@ -25,16 +23,9 @@ namespace UnityEngine
             m_components.Add(m_transform);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            if (components != null)
-                foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
 
         public string tag
         {
@@ -45,8 +36,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) { return m_tag == tag; }
 
         // ---- activity ----
-
-        public bool activeSelf { get { return m_activeSelf; } }
 
         /// <summary>Active here and in every parent, and part of a scene (not a prefab asset).</summary>
         public bool activeInHierarchy { get { return !m_isPrefab && ActiveChain; } }
@@ -122,14 +111,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                    if (t.Name == type) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>() where T : Component
         {
             List<T> list = new List<T>();
@@ -138,14 +119,6 @@ namespace UnityEngine
                 T t = c as T;
                 if (!ReferenceEquals(t, null)) list.Add(t);
             }
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_components)
-                if (type.IsInstanceOfType(c)) list.Add(c);
             return list.ToArray();
         }
 
@@ -187,18 +160,6 @@ namespace UnityEngine
             return arr;
         }
 
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(m_transform, type, includeInactive, list);
-            return list.ToArray();
-        }
-
         internal static void CollectInChildren(Transform t, Type type, bool includeInactive, List<Component> list)
         {
             GameObject go = t.m_gameObject;
@@ -206,16 +167,6 @@ namespace UnityEngine
             foreach (Component c in go.m_components)
                 if (type.IsInstanceOfType(c)) list.Add(c);
             foreach (Transform child in t.m_children) CollectInChildren(child, type, includeInactive, list);
-        }
-
-        public T GetComponentInParent<T>() where T : Component
-        {
-            for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
-            {
-                T c = t.m_gameObject.GetComponent<T>();
-                if (!ReferenceEquals(c, null)) return c;
-            }
-            return null;
         }
 
         public T AddComponent<T>() where T : Component
@@ -230,42 +181,11 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = Engine.SendMessageTo(this, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
-                received |= Engine.SendMessageTo(t.m_gameObject, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            List<GameObject> all = new List<GameObject>();
-            Engine.CollectTree(m_transform, all);
-            bool received = false;
-            foreach (GameObject go in all) received |= Engine.SendMessageTo(go, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+            Engine.SendMessageTo(this, methodName, value);
         }
 
         // ---- lookup ----
@@ -297,32 +217,18 @@ namespace UnityEngine
             GameObject go = new GameObject(type.ToString());
             go.AddComponent<MeshFilter>();
             go.AddComponent<MeshRenderer>();
-            switch (type)
-            {
-                case PrimitiveType.Sphere:
-                    go.AddComponent<SphereCollider>();
-                    break;
-                default:
-                    go.AddComponent<BoxCollider>();
-                    break;
-            }
+            go.AddComponent<BoxCollider>();
             return go;
         }
     }
 
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
         DontRequireReceiver = 1
     }
 
     public enum PrimitiveType
     {
-        Sphere = 0,
-        Capsule = 1,
-        Cylinder = 2,
-        Cube = 3,
-        Plane = 4,
-        Quad = 5
+        Cube = 3
     }
 }

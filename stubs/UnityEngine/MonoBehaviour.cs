@@ -16,8 +16,6 @@ namespace UnityEngine
 
         internal override void OnEnabledChanged() { Engine.Sync(this); }
 
-        public static void print(object message) { Debug.Log(message); }
-
         // ---- coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -25,8 +23,6 @@ namespace UnityEngine
             if (routine == null) throw new NullReferenceException("routine is null");
             return Engine.Coroutines.Start(this, routine, null);
         }
-
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -42,18 +38,12 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.Coroutines.StopByName(this, methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.Coroutines.StopByRoutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.Coroutines.Stop(routine); }
         public void StopAllCoroutines() { Engine.Coroutines.StopAll(this); }
 
         // ---- Invoke ----
 
-        public void Invoke(string methodName, float time) { Engine.Invokes.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invokes.Add(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.Invokes.Cancel(this, null); }
+        public void Invoke(string methodName, float time) { Engine.Invokes.Add(this, methodName, time); }
         public void CancelInvoke(string methodName) { Engine.Invokes.Cancel(this, methodName); }
-        public bool IsInvoking() { return Engine.Invokes.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.Invokes.IsInvoking(this, methodName); }
     }
 
     public class YieldInstruction
@@ -66,7 +56,6 @@ namespace UnityEngine
         internal IEnumerator m_routine;
         internal string m_methodName;
         internal bool m_finished;
-        internal bool m_stopped;
         internal Engine.WaitKind m_wait;
         internal int m_readyFrame;
         internal float m_resumeTime;

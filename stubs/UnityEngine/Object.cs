@@ -10,7 +10,6 @@ namespace UnityEngine
 
         internal string m_name = "";
         internal bool m_destroyed;
-        internal bool m_destroyRequested;
         private readonly int m_instanceId;
 
         public Object()
@@ -27,11 +26,6 @@ namespace UnityEngine
         internal virtual string GetName() { return m_name; }
         internal virtual void SetName(string value) { m_name = value; }
 
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() { return m_instanceId; }
-
-        /// <summary>True when the object is gone: never there or destroyed.</summary>
         internal static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_destroyed;
@@ -59,11 +53,6 @@ namespace UnityEngine
 
         public override int GetHashCode() { return m_instanceId; }
 
-        public override string ToString()
-        {
-            return GetName() + " (" + GetType().FullName + ")";
-        }
-
         /// <summary>Makes a copy for Instantiate of a plain asset (material, texture ...).</summary>
         internal virtual Object CloneAsset()
         {
@@ -71,7 +60,6 @@ namespace UnityEngine
             typeof(Object).GetField("m_instanceId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .SetValue(o, s_nextInstanceId++);
             o.m_destroyed = false;
-            o.m_destroyRequested = false;
             return o;
         }
 
@@ -85,17 +73,6 @@ namespace UnityEngine
             Engine.RequestDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
-        }
-
-        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             if (IsNull(target)) return;
@@ -107,11 +84,6 @@ namespace UnityEngine
         }
 
         // ---- instantiation ----
-
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Instantiate(original, false, Vector3.zero, Quaternion.identity);
-        }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
@@ -131,11 +103,6 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = Engine.FindObjects(type);
@@ -144,30 +111,9 @@ namespace UnityEngine
             return (Object[])arr;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return (T[])FindObjectsOfType(typeof(T));
-        }
-
         public static Object[] FindSceneObjectsOfType(Type type)
         {
             return FindObjectsOfType(type);
         }
-
-        public static Object[] FindObjectsOfTypeAll(Type type)
-        {
-            return FindObjectsOfType(type);
-        }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
-        NotEditable = 8,
-        HideAndDontSave = 13
     }
 }

@@ -2,16 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
-
     /// <summary>
     /// Each key keeps its type (int, float or string). The file is a JSON object of
     /// { "key": { "type": "int"|"float"|"string", "value": ... } }, loaded on first use after Engine.Reset.

@@ -1,8 +1,7 @@
-// Stand-in for the Unity engine: WWW (real HTTP through one HttpClient, polled by isDone without blocking the frame loop) and WWWForm
+// Stand-in for the Unity engine: WWW (real HTTP through one HttpClient, polled by isDone without blocking the frame loop)
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -13,7 +12,7 @@ namespace UnityEngine
     /// The request starts at construction and runs as a Task; isDone turns true when it has ended, and then
     /// text, bytes and error are filled. A failure or a non-2xx status sets error.
     /// </summary>
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         private static readonly HttpClient s_client = new HttpClient(new SocketsHttpHandler { UseProxy = false })
         {
@@ -24,25 +23,18 @@ namespace UnityEngine
         {
             public byte[] Bytes = new byte[0];
             public string Error;
-            public Dictionary<string, string> Headers = new Dictionary<string, string>();
         }
 
-        private readonly string m_url;
         private readonly Task<Result> m_task;
         private Result m_result;
         private Texture2D m_texture;
 
         public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
 
-        public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
-
         public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, ToDictionary(headers)) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            m_url = url;
             m_task = Send(url, postData, headers);
         }
 
@@ -84,11 +76,6 @@ namespace UnityEngine
                 using (HttpResponseMessage resp = await s_client.SendAsync(req).ConfigureAwait(false))
                 {
                     r.Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    r.Headers["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers)
-                        r.Headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers)
-                        r.Headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
                     if (!resp.IsSuccessStatusCode) r.Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }
@@ -111,18 +98,11 @@ namespace UnityEngine
             }
         }
 
-        public string url { get { return m_url; } }
-
         public bool isDone { get { return Done != null; } }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
 
         public string error { get { Result r = Done; return r == null ? null : r.Error; } }
 
         public byte[] bytes { get { Result r = Done; return r == null ? new byte[0] : r.Bytes; } }
-
-        public int size { get { return bytes.Length; } }
 
         public string text
         {
@@ -134,11 +114,6 @@ namespace UnityEngine
                 int start = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
                 return Encoding.UTF8.GetString(b, start, b.Length - start);
             }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get { Result r = Done; return r == null ? new Dictionary<string, string>() : r.Headers; }
         }
 
         /// <summary>A texture of the image's size (PNG, GIF or JPEG header), else 8x8.</summary>
@@ -157,26 +132,12 @@ namespace UnityEngine
             }
         }
 
-        public Texture2D textureNonReadable { get { return texture; } }
-
-        public void LoadImageIntoTexture(Texture2D tex)
-        {
-            if (tex != null) tex.LoadImage(bytes);
-        }
-
-        public void Dispose() { }
-
-        public static string EscapeURL(string s)
-        {
-            return EscapeURL(s, Encoding.UTF8);
-        }
-
         /// <summary>Form-style escaping: spaces become '+', everything but letters, digits and -_.* becomes %XX.</summary>
-        public static string EscapeURL(string s, Encoding e)
+        public static string EscapeURL(string s)
         {
             if (s == null) return null;
             StringBuilder sb = new StringBuilder();
-            foreach (byte b in e.GetBytes(s))
+            foreach (byte b in Encoding.UTF8.GetBytes(s))
             {
                 char c = (char)b;
                 if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*')
@@ -187,44 +148,6 @@ namespace UnityEngine
                     sb.Append('%').Append(b.ToString("x2"));
             }
             return sb.ToString();
-        }
-
-        public static string UnEscapeURL(string s)
-        {
-            return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
-        }
-
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
-    }
-
-    public sealed class WWWForm
-    {
-        private readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-
-        public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddField(fieldName, Convert.ToBase64String(contents ?? new byte[0])); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddBinaryData(fieldName, contents); }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
-
-        public byte[] data
-        {
-            get
-            {
-                StringBuilder sb = new StringBuilder();
-                foreach (KeyValuePair<string, string> f in m_fields)
-                {
-                    if (sb.Length > 0) sb.Append('&');
-                    sb.Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
-                }
-                return Encoding.UTF8.GetBytes(sb.ToString());
-            }
         }
     }
 }
