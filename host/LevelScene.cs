@@ -67,10 +67,12 @@ public static partial class Scenes
 	/// <summary>
 	/// Layers of two blocks side by side (cubes or 2x2x1 slabs); a block's colour follows its
 	/// index and the level number: one green, every third red, the rest blue. Named Blue1, Red1...
+	/// Levels 4, 9, 14... are taller, so some (14, 24...) have the ten blue blocks that earn a bonus
+	/// besides the crystal.
 	/// </summary>
 	private static void Tower(int level)
 	{
-		var count = 2 * (4 + level % 3);
+		var count = 2 * (4 + level % 3) + (level % 5 == 4 ? 4 : 0);
 		var green = level * 5 % count;
 		var numbers = new int[3];
 		for (var j = 0; j < count; j++)
@@ -80,6 +82,7 @@ public static partial class Scenes
 			var cube = (j / 2 + level) % 2 == 0;
 			var size = cube ? Vector3.one : new Vector3(2, 1, 2);
 			var block = Make(tag + ++numbers[colour], null, new Vector3(j % 2 == 0 ? -1 : 1, j / 2 + 0.5f, 0), typeof(Rigidbody), typeof(BoxCollider));
+			if (level == 4 && colour == 0 && (numbers[0] == 2 || numbers[0] == 3)) block.name = numbers[0] == 2 ? "Stick2(ForeFinger)" : "Stick2(MiddleFinger)"; // the multi-touch tip's fingers
 			block.tag = tag + "Figure";
 			Box(block, size);
 			var mesh = Mesh(cube ? "Box02" : "Box01", block);

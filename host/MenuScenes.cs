@@ -6,7 +6,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	private static readonly string[] PackNames = { "Crystal Towers", "US Towers", "World Towers", "More Towers Coming Soon", "Full Version" };
 	private static readonly string[] CubePlanes = { "FacePlane", "BackPlane", "LeftPlane", "RightPlane", "TopPlane", "BottomPlane", "FaceLockedPlane", "CubeMesh", "Text" };
 
 	#region Helpers
@@ -16,6 +15,15 @@ public static partial class Scenes
 		var mesh = Make(name, parent, localPosition, typeof(MeshRenderer), typeof(TextMesh)).GetComponent<TextMesh>();
 		mesh.text = text;
 		return mesh;
+	}
+
+	/// <summary>
+	/// A pack's caption: its description in the game's enum, else its name.
+	/// </summary>
+	public static string PackText(LevelPack pack)
+	{
+		var description = EnumDescription.GetAttributes(pack);
+		return description != null ? description.Description : pack.ToString();
 	}
 
 	/// <summary>
@@ -84,7 +92,7 @@ public static partial class Scenes
 		screen.TexturedCubePrefab = TexturedCubePrefab();
 		screen.LevelPacks = Array.ConvertAll((LevelPack[])Enum.GetValues(typeof(LevelPack)), pack => new LevelPack_Texture
 		{
-			LevelPack = pack, Text = PackNames[(int)pack], Texture = Texture(pack + "Pack"), BackgroundTexture = Texture(pack + "Back")
+			LevelPack = pack, Text = PackText(pack), Texture = Texture(pack + "Pack"), BackgroundTexture = Texture(pack + "Back")
 		});
 	}
 

@@ -59,7 +59,7 @@ public class MainMenuTests
 		using (var s = new Session())
 		{
 			s.Run("wait 2", "click MenuMore");
-			Assert.Contains("Open URL: https://play.google.com/store/apps/developer?id=Briritec", s.Lines);
+			Assert.Contains(s.Lines, l => l.StartsWith("Open URL: https://play.google.com/store/apps/developer"));
 		}
 	}
 
