@@ -128,7 +128,9 @@ public static partial class Scenes
 		hud.UICamera = uiCamera.GetComponent<UICamera>();
 		hud.PauseButton = Button("PauseButton", root).GetComponent<UIButton>();
 		hud.PauseButton.gameObject.AddComponent<UIAnchor>();
+		hud.PauseButton.transform.localPosition = new Vector3(450, 330, 0);
 		hud.RestartButton = Button("RestartButton", root).GetComponent<UIButton>();
+		hud.RestartButton.transform.localPosition = new Vector3(320, 330, 0);
 		hud.FreezeButton = Button("FreezeButton", root).GetComponent<UIButton>();
 		hud.FreezeButton.transform.localPosition = new Vector3(-450, -300, 0);
 		Label("FreezeLabel", hud.FreezeButton.gameObject);

@@ -109,13 +109,14 @@ public class Player
 	}
 
 	/// <summary>
-	/// NGUI receivers get OnClick as UICamera sends it; anything else gets a mouse press at its
-	/// screen point for one frame and a release the next.
+	/// NGUI receivers get OnClick as UICamera sends it, with the pointer over them; anything else
+	/// gets a mouse press at its screen point for one frame and a release the next.
 	/// </summary>
 	public void Click(GameObject go)
 	{
 		if (HasClickReceiver(go))
 		{
+			Engine.MousePosition = ScreenPoint(go);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			Frame();
 			return;
