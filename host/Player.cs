@@ -36,6 +36,18 @@ public class Player
 		var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0)
 			return;
+		try
+		{
+			Run(words, line);
+		}
+		catch (ArgumentException e)
+		{
+			_output(e.Message);
+		}
+	}
+
+	private void Run(string[] words, string line)
+	{
 		switch (words[0])
 		{
 			case "click":
