@@ -24,18 +24,7 @@ public class LevelTests
 	private static void InLevel5(Action<Player> play)
 	{
 		using var s = Level5();
-		var player = new Player(s.PrefsPath, RuntimePlatform.WindowsPlayer, line => { });
-		Common.LoadFreezesCount();
-		try
-		{
-			foreach (var command in Start)
-				player.Command(command);
-			play(player);
-		}
-		finally
-		{
-			Engine.Reset(s.PrefsPath);
-		}
+		s.InProcess(Start, line => { }, play);
 	}
 
 	[Fact]

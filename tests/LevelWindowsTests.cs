@@ -31,22 +31,7 @@ public class LevelWindowsTests
 	private static void InLevel(Session s, Action<Player, List<string>> play)
 	{
 		var lines = new List<string>();
-		var player = new Player(s.PrefsPath, RuntimePlatform.WindowsPlayer, lines.Add);
-		// The game's statics outlive a scene load: set them from this run's prefs, as a fresh start does.
-		Common.LoadLivesCount();
-		Common.LoadAudioPreferences();
-		Common.LoadPreferences();
-		Common.CurrentLevelShowTransparency = true;
-		try
-		{
-			foreach (var command in Start)
-				player.Command(command);
-			play(player, lines);
-		}
-		finally
-		{
-			Engine.Reset(s.PrefsPath);
-		}
+		s.InProcess(Start, lines.Add, player => play(player, lines));
 	}
 
 	/// <summary>

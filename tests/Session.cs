@@ -89,6 +89,31 @@ public class Session : IDisposable
 	}
 
 	/// <summary>
+	/// Plays in this process through the host's Player on this prefs file: what Common keeps in
+	/// statics is loaded afresh from it, as a new process would, then the start commands and play
+	/// run; the engine is cleared afterwards.
+	/// </summary>
+	public void InProcess(string[] start, Action<string> output, Action<Player> play)
+	{
+		var player = new Player(PrefsPath, RuntimePlatform.WindowsPlayer, output);
+		Common.LoadLivesCount();
+		Common.LoadFreezesCount();
+		Common.LoadAudioPreferences();
+		Common.LoadPreferences();
+		Common.OnLevelLoad();
+		try
+		{
+			foreach (var command in start)
+				player.Command(command);
+			play(player);
+		}
+		finally
+		{
+			Engine.Reset(PrefsPath);
+		}
+	}
+
+	/// <summary>
 	/// The output of the last run, a line each.
 	/// </summary>
 	public string[] Lines

@@ -23,20 +23,7 @@ public class TutorialQuizTests
 	private static void InLevel(Session s, Action<Player, StringBuilder> play)
 	{
 		var output = new StringBuilder();
-		var player = new Player(s.PrefsPath, RuntimePlatform.WindowsPlayer, line => output.AppendLine(line));
-		// What a fresh start of the game sets up, which static state kept from an earlier run in
-		// this process would hide.
-		Common.OnLevelLoad();
-		try
-		{
-			foreach (var command in Start)
-				player.Command(command);
-			play(player, output);
-		}
-		finally
-		{
-			Engine.Reset(s.PrefsPath);
-		}
+		s.InProcess(Start, line => output.AppendLine(line), player => play(player, output));
 	}
 
 	private static void Do(Player player, params string[] commands)
