@@ -10,13 +10,12 @@ using Xunit;
 /// </summary>
 public class RulesTests
 {
-	private static GameObject BuildScene(Action build)
+	private static void BuildScene(Action build)
 	{
 		Engine.Reset(Path.Combine(Path.GetTempPath(), "rules-prefs.json"));
 		Engine.SceneBuilder = _ => build();
 		Engine.LoadScene("Rules");
 		Player.Frame();
-		return null;
 	}
 
 	[Fact]
