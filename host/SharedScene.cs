@@ -109,10 +109,7 @@ public static partial class Scenes
 			Make("FullVersion", button).active = false;
 		}
 		foreach (var logo in new[] { "AppStoreLogo", "PlayStoreLogo", "AmazonStoreLogo" })
-		{
-			var button = Make(logo, null, new Vector3(-5, -3, 12), typeof(BoxCollider), typeof(ColliderButton));
-			Mesh("Box01", button);
-		}
+			Button3D(logo, null, new Vector3(-5, -3, 12), Vector3.one);
 		Make("CubeRain", null, typeof(CubeRainGenerator)).GetComponent<CubeRainGenerator>().CubePrefab = CubePrefab();
 	}
 

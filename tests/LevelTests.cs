@@ -49,7 +49,7 @@ public class LevelTests
 	{
 		using var s = Level5();
 		s.Run(Start.Concat(new[] { "click Blue1", "show", "click Red1", "show", "click Green1", "click Green1", "show" }).ToArray());
-		var shows = s.Output.Split("Scene: Level005").Skip(1).ToArray();
+		var shows = s.Shows("Level005");
 		Assert.Contains("ScoreLabel: Score: 10", shows[0]);
 		Assert.Contains("LivesLabel: 10", shows[0]);
 		Assert.Contains("ScoreLabel: Score: 0", shows[1]);
@@ -136,7 +136,7 @@ public class LevelTests
 	{
 		using var s = Level5();
 		s.Run(Start.Concat(new[] { "show", "click FreezeButton", "show", "wait 10", "show" }).ToArray());
-		var shows = s.Output.Split("Scene: Level005").Skip(1).ToArray();
+		var shows = s.Shows("Level005");
 		Assert.Contains("FreezeLabel: 2", shows[0]);
 		Assert.Contains("Flurry: Freeze_Invoked {Level=5}", s.Output);
 		Assert.DoesNotContain("FreezeLabel", shows[1]);
@@ -149,7 +149,7 @@ public class LevelTests
 	{
 		using var s = Level5();
 		s.Run(Start.Concat(new[] { "hold LeftShift", "click Blue1", "click Blue2", "show", "release LeftShift", "show" }).ToArray());
-		var shows = s.Output.Split("Scene: Level005").Skip(1).ToArray();
+		var shows = s.Shows("Level005");
 		Assert.Contains("MulticlickLabel: Multi-click", shows[0]);
 		Assert.Contains("ScoreLabel: Score: 0", shows[0]);
 		Assert.DoesNotContain("MulticlickLabel", shows[1]);

@@ -108,7 +108,7 @@ public class LevelWindowsTests
 		using var s = Level(5);
 		s.Set("Freezes", 2);
 		s.Run(Commands("click Red1", "click Blue1", "click Blue2", "click FreezeButton", "wait 0.5", "show", "click Flare", "click RestartButton", "wait 3", "show"));
-		var shows = s.Output.Split("Scene: Level005").Skip(1).ToArray();
+		var shows = s.Shows("Level005");
 		Assert.Contains("LivesLabel: 9", shows[0]);
 		Assert.Contains("ScoreLabel: Score: 10", shows[0]);
 		Assert.Contains("Flurry: Freeze_Invoked {Level=5}", s.Output);
@@ -190,7 +190,7 @@ public class LevelWindowsTests
 	{
 		using var s = Level(5);
 		s.Run(Commands("click 2LifeIcon", "show", "click Button2", "wait 1", "show", "click 2LifeIcon", "click Button1", "wait 2"));
-		var shows = s.Output.Split("Scene: Level005").Skip(1).ToArray();
+		var shows = s.Shows("Level005");
 		Assert.Contains("2-Message: Would you like to get more Lives from the Game's Store?", shows[0]);
 		Assert.Contains("Label: Yes", shows[0]);
 		Assert.DoesNotContain("ScoreLabel", shows[0]);

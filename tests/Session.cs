@@ -114,6 +114,14 @@ public class Session : IDisposable
 	}
 
 	/// <summary>
+	/// What each `show` of the last run printed while the scene was this one.
+	/// </summary>
+	public string[] Shows(string scene)
+	{
+		return Output.Split("Scene: " + scene).Skip(1).ToArray();
+	}
+
+	/// <summary>
 	/// The output of the last run, a line each.
 	/// </summary>
 	public string[] Lines

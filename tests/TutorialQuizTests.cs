@@ -13,7 +13,8 @@ public class TutorialQuizTests
 
 	private static string[] Play(Session s, params string[] commands)
 	{
-		return s.Run(Start.Concat(commands).ToArray()).Split("Scene: Level").Skip(1).ToArray();
+		s.Run(Start.Concat(commands).ToArray());
+		return s.Shows("Level");
 	}
 
 	/// <summary>
