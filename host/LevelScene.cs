@@ -115,17 +115,14 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The in-game HUD far off the tower, seen by its own orthographic camera: buttons, score,
+	/// The in-game HUD with the 2D UI, far off the tower: buttons, score,
 	/// level, multi-click and top message labels, and the docked lives and crystals counters.
 	/// </summary>
 	private static HUDUI Hud()
 	{
-		var root = Make("HUD", null, new Vector3(10000, 0, 0), typeof(UIPanel));
-		var uiCamera = Camera("UICamera", "Untagged", new Vector3(10000, 0, -100), typeof(UICamera));
-		uiCamera.camera.orthographic = true;
-		uiCamera.camera.orthographicSize = 384;
+		var root = Make("HUD", null, UIOrigin, typeof(UIPanel));
 		var hud = root.AddComponent<HUDUI>();
-		hud.UICamera = uiCamera.GetComponent<UICamera>();
+		hud.UICamera = GameObject.Find("UICamera").GetComponent<UICamera>();
 		hud.PauseButton = Button("PauseButton", root).GetComponent<UIButton>();
 		hud.PauseButton.gameObject.AddComponent<UIAnchor>();
 		hud.PauseButton.transform.localPosition = new Vector3(450, 330, 0);
@@ -146,11 +143,16 @@ public static partial class Scenes
 		scoreChange.gameObject.AddComponent<TweenColor>();
 		hud.ScoreChangeLabelPrefab = Prefab(scoreChange.gameObject).GetComponent<UILabel>();
 
+		// The lives and crystals counters in the top bar, each icon a button right of its label.
 		hud.LivesIconLabel = Label("LivesLabel", root);
+		hud.LivesIconLabel.transform.localPosition = new Vector3(-450, 330, 0);
 		GameObject previous = hud.LivesIconLabel.gameObject;
 		foreach (var name in new[] { "2LifeIcon", "CrystalsLabel", "4CrystalIcon" })
 		{
-			var dock = (name.EndsWith("Icon") ? Make(name, root, typeof(UISprite)) : Label(name, root).gameObject).AddComponent<DockUI>();
+			var item = name.EndsWith("Icon") ? Make(name, root, typeof(UISprite), typeof(BoxCollider)) : Label(name, root).gameObject;
+			item.transform.localPosition = new Vector3(0, 330, 0);
+			item.transform.localScale = name.EndsWith("Icon") ? new Vector3(40, 40, 1) : Vector3.one;
+			var dock = item.AddComponent<DockUI>();
 			dock.ParentSpriteUI = previous;
 			dock.ParentSide = DockUI.Dock.Right;
 			dock.Side = DockUI.Dock.Left;

@@ -51,17 +51,20 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The top bar of the menu screens: Back, a title and the Lives, Crystals and Freezes counters.
+	/// The top bar of the menu screens with the 2D UI: Back, a title and the Lives, Crystals and
+	/// Freezes counters.
 	/// </summary>
 	public static StoreHUD StoreHud()
 	{
-		var root = Make("StoreHUD", null, typeof(UIPanel));
+		var root = Make("StoreHUD", null, UIOrigin, typeof(UIPanel));
 		var hud = root.AddComponent<StoreHUD>();
 		hud.BackButton = Button("BackButton", root, "Back");
 		hud.TitleLabel = Label("TitleLabel", root);
 		hud.LivesLabel = Label("LivesLabel", hud.LivesButton = Button("LivesButton", root));
 		hud.CrystalsLabel = Label("CrystalsLabel", hud.CrystalsButton = Button("CrystalsButton", root));
 		hud.FreezesLabel = Label("FreezesLabel", hud.FreezesButton = Button("FreezesButton", root));
+		for (var i = 0; i < 5; i++)
+			root.transform.GetChild(i).localPosition = new Vector3(i == 0 ? -440 : i * 130 - 10, 340, 0);
 		return hud;
 	}
 
@@ -175,7 +178,7 @@ public static partial class Scenes
 		BuildShared();
 		StoreHud();
 		var camera = Camera("Camera", "MainCamera", new Vector3(0, 1, -10), typeof(AudioSource), typeof(OptionsWindow));
-		camera.GetComponent<OptionsWindow>().Backgrounds = Textures("Sky", 5);
+		camera.GetComponent<OptionsWindow>().Backgrounds = Textures("Sky", Enum.GetValues(typeof(SkyboxType)).Length);
 		OptionSlider("SoundLevel", "Sound", new Vector3(-3, 4, 0), 0, camera);
 		OptionSlider("MusicLevel", "Music", new Vector3(-3, 2.5f, 0), 0, camera);
 		OptionSlider("TransparencyLevel", "Opacity", new Vector3(-3, 1, 0), 1, camera);

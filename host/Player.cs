@@ -15,12 +15,13 @@ public class Player
 	private readonly Action<string> _output;
 	private bool _quit;
 
-	public Player(string prefsPath, RuntimePlatform platform, Action<string> output)
+	public Player(string prefsPath, RuntimePlatform platform, Action<string> output, int width = 1024, int height = 768)
 	{
 		_output = output;
 		Engine.Reset(prefsPath);
 		Engine.Output = output;
 		Engine.Platform = platform;
+		Engine.SetScreen(width, height);
 		Scenes.Register();
 		Engine.LoadScene("GameMenu");
 		Frame();
@@ -51,10 +52,19 @@ public class Player
 		switch (words[0])
 		{
 			case "click":
-				Click(Find(string.Join(" ", words, 1, words.Length - 1))); // names may hold spaces ("1 Menu btn")
+				var last = words.Length > 2 ? Index(words[words.Length - 1]) : 0;
+				var name = string.Join(" ", words, 1, words.Length - (last > 0 ? 2 : 1)); // names may hold spaces ("1 Menu btn")
+				Click(Find(name, Math.Max(last, 1)));
 				break;
 			case "drag":
-				Drag(Find(words[1]), Number(words[2]), Number(words[3]));
+				Drag(Find(words[1], words.Length > 4 ? Index(words[4]) : 1), Number(words[2]), Number(words[3]));
+				break;
+			case "tap":
+				Engine.MousePosition = new Vector3(Number(words[1]), Number(words[2]), 0);
+				Press();
+				break;
+			case "touch":
+				Touch(words);
 				break;
 			case "key":
 				Engine.SetKey(Key(words[1]), true);
@@ -76,19 +86,36 @@ public class Player
 				Engine.MouseWheel = 0;
 				break;
 			case "wait":
-				Engine.Run(Number(words[1]));
+				Engine.Run(Number(words[1]), words.Length > 2 ? Number(words[2]) : FrameTime);
+				break;
+			case "background":
+			case "foreground":
+				Engine.SendApplicationPause(words[0] == "background");
+				Frame();
 				break;
 			case "show":
 				foreach (var text in Show())
 					_output(text);
 				break;
 			case "quit":
-				_quit = true;
+				Quit();
 				break;
 			default:
 				_output("Unknown command: " + line);
 				break;
 		}
+	}
+
+	/// <summary>
+	/// Ends as the player does: OnApplicationQuit, then every object disabled and destroyed.
+	/// </summary>
+	public void Quit()
+	{
+		if (_quit)
+			return;
+		_quit = true;
+		Application.Quit();
+		Engine.DestroyAll();
 	}
 
 	/// <summary>
@@ -109,14 +136,25 @@ public class Player
 			if ((renderer == null || renderer.enabled) && !string.IsNullOrEmpty(mesh.text))
 				lines.Add(mesh.name + ": " + mesh.text);
 		}
+		lines.AddRange(Engine.Drawn);
+		foreach (GUITexture texture in Object.FindObjectsOfType(typeof(GUITexture)))
+		{
+			var rect = texture.GetScreenRect();
+			if (texture.enabled && texture.texture != null && texture.color.a > 0.01f && rect.xMax > 0 && rect.yMax > 0 && rect.x < Screen.width && rect.y < Screen.height)
+				lines.Add(string.Format("GUITexture {0} {1}x{2} (tap {3:0} {4:0})", texture.name, rect.width, rect.height, rect.x + rect.width / 2, rect.y + rect.height / 2));
+		}
 		return lines;
 	}
 
-	public static GameObject Find(string name)
+	/// <summary>
+	/// The Nth active object of that name, in the order the scene made them (level N's cube, the
+	/// store's Nth item from the top).
+	/// </summary>
+	public static GameObject Find(string name, int n = 1)
 	{
-		var go = GameObject.Find(name);
+		var go = n == 1 ? GameObject.Find(name) : Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(o => o.name == name).Skip(n - 1).FirstOrDefault();
 		if (go == null)
-			throw new ArgumentException("No active object " + name);
+			throw new ArgumentException("No active object " + name + (n == 1 ? "" : " " + n));
 		return go;
 	}
 
@@ -126,14 +164,21 @@ public class Player
 	/// </summary>
 	public void Click(GameObject go)
 	{
+		Engine.MousePosition = ScreenPoint(go);
 		if (HasClickReceiver(go))
 		{
-			Engine.MousePosition = ScreenPoint(go);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			Frame();
 			return;
 		}
-		Engine.MousePosition = ScreenPoint(go);
+		Press();
+	}
+
+	/// <summary>
+	/// A left press for one frame and its release the next, where the pointer is.
+	/// </summary>
+	private static void Press()
+	{
 		Engine.SetMouseButton(0, true);
 		Frame();
 		Engine.SetMouseButton(0, false);
@@ -162,11 +207,45 @@ public class Player
 	}
 
 	/// <summary>
+	/// `touch P DX DY [P DX DY]`: one or two fingers go down at their points (an object's name or
+	/// X,Y in screen pixels) in one frame, move by their offsets over several frames and lift.
+	/// </summary>
+	private static void Touch(string[] words)
+	{
+		var fingers = (words.Length - 1) / 3;
+		var starts = new Vector2[fingers];
+		var moves = new Vector2[fingers];
+		for (var f = 0; f < fingers; f++)
+		{
+			var point = words[1 + 3 * f].Split(',');
+			starts[f] = point.Length == 2 ? new Vector2(Number(point[0]), Number(point[1])) : (Vector2)ScreenPoint(Find(point[0]));
+			moves[f] = new Vector2(Number(words[2 + 3 * f]), Number(words[3 + 3 * f]));
+		}
+		var steps = moves.Any(m => m != Vector2.zero) ? DragSteps : 0;
+		for (var i = 0; i <= steps + 1; i++)
+		{
+			var step = Math.Min(i, steps);
+			Engine.Touches = Enumerable.Range(0, fingers).Select(f => new Touch
+			{
+				fingerId = f,
+				position = starts[f] + moves[f] * ((float)step / Math.Max(steps, 1)),
+				phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved
+			}).ToArray();
+			Frame();
+		}
+		Engine.Touches = new Touch[0];
+	}
+
+	/// <summary>
 	/// Where the object is seen on screen: the centre of its collider, else its position, through
-	/// the main camera or, when that one doesn't see it, the first camera that does.
+	/// the main camera or, when that one doesn't see it, the first camera that does. A player
+	/// touches only what is on screen: an object that no camera shows is not reached. A camera
+	/// itself is the middle of the view.
 	/// </summary>
 	public static Vector3 ScreenPoint(GameObject go)
 	{
+		if (go.GetComponent<Camera>() != null)
+			return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); // a camera: the middle of its view
 		var collider = go.GetComponent<Collider>();
 		var point = collider != null ? collider.bounds.center : go.transform.position;
 		var cameras = new List<Camera>();
@@ -179,13 +258,18 @@ public class Player
 			if (screen.z > 0 && screen.x >= 0 && screen.y >= 0 && screen.x <= Screen.width && screen.y <= Screen.height)
 				return new Vector3(screen.x, screen.y, 0);
 		}
-		var fallback = cameras.Count > 0 ? cameras[0].WorldToScreenPoint(point) : point;
-		return new Vector3(fallback.x, fallback.y, 0);
+		throw new ArgumentException(go.name + " is not on screen");
 	}
 
 	private static KeyCode Key(string name)
 	{
 		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+
+	private static int Index(string text)
+	{
+		int n;
+		return int.TryParse(text, out n) ? n : 0;
 	}
 
 	private static float Number(string text)

@@ -5,6 +5,8 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+	private static readonly Vector3 UIOrigin = new Vector3(10000, 0, 0);
+
 	/// <summary>
 	/// The objects every scene holds. Audio, PurchaseService and AdsManager keep the first copy
 	/// across scene loads and drop later ones themselves.
@@ -18,7 +20,11 @@ public static partial class Scenes
 		audio.ClickSound = Clip("Click", 0.2f);
 		audio.GameOverSound = Clip("GameOver", 3f);
 
-		var gui = Make("GUI", null, typeof(UIPanel), typeof(GUIFactory)).GetComponent<GUIFactory>();
+		// The 2D UI lies far off the 3D scene, seen by its own orthographic camera one unit a pixel.
+		var uiCamera = Camera("UICamera", "Untagged", new Vector3(UIOrigin.x, 0, -100), typeof(UICamera));
+		uiCamera.camera.orthographic = true;
+		uiCamera.camera.orthographicSize = 384;
+		var gui = Make("GUI", null, UIOrigin, typeof(UIPanel), typeof(GUIFactory)).GetComponent<GUIFactory>();
 		gui.MessageBox = DialogPrefab<MessageBox>("MessageBox", false);
 		gui.DialogBox = DialogPrefab<DialogBox>("DialogBox", true);
 		gui.CheckboxDialogBox = DialogPrefab<CheckboxDialogBox>("CheckboxDialogBox", true, "Checkbox");

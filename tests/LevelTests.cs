@@ -168,7 +168,7 @@ public class LevelTests
 			player.Command("drag Flare 200 -100");
 			Assert.Equal(200 * 180.0 / Screen.width, camera.eulerAngles.y, 0.01);
 			Assert.Equal(100 * 180.0 / Screen.height, camera.eulerAngles.x, 0.01);
-			player.Command("drag Flare -200 100");
+			player.Command("drag Flare -200 100 2"); // the other flare: the first left the view
 
 			player.Command("scroll 0.1");
 			Assert.Equal(far - 1, distance(), 0.01);
@@ -176,6 +176,8 @@ public class LevelTests
 			Assert.Equal(far, distance(), 0.01);
 			player.Command("key Minus");
 			Assert.Equal(far, distance(), 0.01);
+			player.Command("touch 400,384 -150 0 624,384 150 0"); // two fingers spread apart
+			Assert.InRange(distance(), far * 0.4, far - 1);
 			player.Command("scroll 1");
 			player.Command("key Equals");
 			Assert.Equal(far * 0.4, distance(), 0.01);

@@ -131,8 +131,8 @@ public class LevelWindowsTests
 		InLevel(s, (player, lines) =>
 		{
 			// Losing focus during play opens the window once.
-			Engine.SendApplicationPause(true);
-			Engine.SendApplicationPause(true);
+			player.Command("background");
+			player.Command("background");
 			player.Command("wait 0.5");
 			var show = Player.Show();
 			Assert.Contains(level > 60 ? "LevelLabel: Level 2-1" : "LevelLabel: Level 1-5", show);
@@ -215,8 +215,7 @@ public class LevelWindowsTests
 		{
 			var box = GameObject.Find("Blue1").GetComponentInChildren<Renderer>();
 			Assert.StartsWith("Desktop", box.material.name);
-			for (var i = 0; i < 30 && Common.GamePhase == GamePhase.Play; i++)
-				Engine.Frame(0.1f);
+			player.Command("wait 3 0.1"); // a slow device: 10 frames a second
 			player.Command("wait 0.5");
 			var show = Player.Show();
 			Assert.Equal(answer != null, show.Contains("2-Message: Would you like to improve 3D performance by turning Block Opacity On?"));

@@ -29,7 +29,7 @@ public class MenuScreensTests
 			s.Set("CollectedCrystals", 60).Run("wait 2", "click MenuNewGame", "wait 3", "show",
 				"scroll -1", "wait 1", "click FaceLockedPlane", "wait 1", "show", "click Button1", "wait 3", "show",
 				"click BackButton", "wait 2", "scroll -1", "wait 1", "click FaceLockedPlane", "wait 1", "show", "click Button2", "wait 1",
-				"click TexturedCube(Clone)", "wait 1", "click Camera", "wait 3", "show");
+				"click TexturedCube(Clone) 2", "wait 1", "click TexturedCube(Clone)", "wait 1", "click Camera", "wait 3", "show");
 			Assert.Equal(new[] { LevelPack.General, LevelPack.USATowers, LevelPack.WorldTowers }.Select(Scenes.PackText), s.Lines.Where(l => l.StartsWith("BackgroundCubeLabelFront")).Take(3).Select(l => l.Substring(26)));
 			Assert.Equal(2, s.Lines.TakeWhile(l => !l.StartsWith("2-Message")).Count(l => l == "Price: 50"));
 			Assert.Contains("2-Message: It will cost 50 Crystals to unlock this level pack. You have 60 Crystals. Are you sure you want to proceed?", s.Lines);

@@ -42,6 +42,9 @@ namespace UnityEngine
         /// <summary>Input.touches.</summary>
         public static Touch[] Touches = new Touch[0];
 
+        /// <summary>The IMGUI buttons, labels and text fields that the last frame's OnGUI calls drew, with the point to tap.</summary>
+        public static readonly List<string> Drawn = new List<string>();
+
         internal static int s_screenWidth = 1024;
         internal static int s_screenHeight = 768;
 
@@ -113,14 +116,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Destroys every object (running OnDisable/OnDestroy), clears pending work, time, input and the
-        /// quit flag, sets the platform and the screen back to their defaults; PlayerPrefs now live in
-        /// prefsPath (null: a file in the user's application-data folder).
-        /// </summary>
-        public static void Reset(string prefsPath)
+        /// <summary>Disables and destroys every object, as the player does when it ends.</summary>
+        public static void DestroyAll()
         {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             s_building = false;
             // Scripts' OnDisable/OnDestroy may create objects; destroy until none is left.
             for (int round = 0; round < 10; round++)
@@ -142,6 +140,17 @@ namespace UnityEngine
                 Compact();
                 if (!any) break;
             }
+        }
+
+        /// <summary>
+        /// Destroys every object (running OnDisable/OnDestroy), clears pending work, time, input and the
+        /// quit flag, sets the platform and the screen back to their defaults; PlayerPrefs now live in
+        /// prefsPath (null: a file in the user's application-data folder).
+        /// </summary>
+        public static void Reset(string prefsPath)
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            DestroyAll();
             s_pendingLevel = null;
             s_gameObjects.Clear();
             s_behaviours.Clear();
@@ -290,11 +299,18 @@ namespace UnityEngine
             s_phase = Phase.Idle;
         }
 
-        /// <summary>Runs frames of 1/30 s for the given number of seconds of real time.</summary>
-        public static void Run(float seconds)
+        /// <summary>
+        /// Runs frames of the given length (1/30 s by default) for the given number of seconds of game
+        /// clock; while an HTTP request is in flight, each frame also takes its time on the real clock.
+        /// </summary>
+        public static void Run(float seconds, float frame = 1f / 30f)
         {
-            int frames = (int)Math.Ceiling(seconds * 30f - 1e-4f);
-            for (int i = 0; i < frames; i++) Frame(1f / 30f);
+            int frames = (int)Math.Ceiling(seconds / frame - 1e-4f);
+            for (int i = 0; i < frames; i++)
+            {
+                if (WWW.s_inFlight > 0) System.Threading.Thread.Sleep((int)(frame * 1000));
+                Frame(frame);
+            }
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: immediate-mode GUI (GUI, GUIStyle, GUISkin, GUIContent, RectOffset, Event) - buttons answer clicks, nothing is drawn
+// Stand-in for the Unity engine: immediate-mode GUI (GUI, GUIStyle, GUISkin, GUIContent, RectOffset, Event) - buttons answer clicks, nothing is drawn; the controls of the last frame are listed for the host's show
 using System;
 using System.Collections.Generic;
 
@@ -263,6 +263,7 @@ namespace UnityEngine
         /// <summary>The frame's event from this frame's input.</summary>
         internal static void BeginFrame()
         {
+            Engine.Drawn.Clear();
             Event e = new Event();
             if (Input.GetMouseButtonUp(0))
             {
@@ -300,6 +301,14 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Records what a control shows, with the point to tap (screen pixels, origin bottom-left).</summary>
+        private static void Control(Rect position, string kind, string text)
+        {
+            Rect r = new Rect(position.x + s_offset.x, position.y + s_offset.y, position.width, position.height);
+            Engine.Drawn.Add(string.Format("{0} {1} (tap {2:0} {3:0})", kind, text, r.x + r.width / 2, Screen.height - r.y - r.height / 2));
+            Control(position);
+        }
+
         private static void Control(Rect position)
         {
             string n = s_nextControlName;
@@ -309,19 +318,19 @@ namespace UnityEngine
 
         // ---- drawing (nothing) ----
 
-        public static void Label(Rect position, string text) { Control(position); }
-        public static void Label(Rect position, string text, GUIStyle style) { Control(position); }
+        public static void Label(Rect position, string text) { Control(position, "GUI label", text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Control(position, "GUI label", text); }
 
         public static void DrawTexture(Rect position, Texture image) { }
 
         // ---- controls ----
 
-        public static bool Button(Rect position, string text) { Control(position); return Clicked(position); }
-        public static bool Button(Rect position, Texture image) { Control(position); return Clicked(position); }
-        public static bool Button(Rect position, string text, GUIStyle style) { Control(position); return Clicked(position); }
-        public static bool Button(Rect position, Texture image, GUIStyle style) { Control(position); return Clicked(position); }
+        public static bool Button(Rect position, string text) { Control(position, "GUI button", text); return Clicked(position); }
+        public static bool Button(Rect position, Texture image) { Control(position, "GUI button", image == null ? "" : image.name); return Clicked(position); }
+        public static bool Button(Rect position, string text, GUIStyle style) { Control(position, "GUI button", text); return Clicked(position); }
+        public static bool Button(Rect position, Texture image, GUIStyle style) { Control(position, "GUI button", image == null ? "" : image.name); return Clicked(position); }
 
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { Control(position); return Clicked(position) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { Control(position, value ? "GUI toggle [x]" : "GUI toggle [ ]", text); return Clicked(position) ? !value : value; }
 
         private static string Limit(string text, int maxLength)
         {
@@ -329,8 +338,8 @@ namespace UnityEngine
             return maxLength > 0 && text.Length > maxLength ? text.Substring(0, maxLength) : text;
         }
 
-        public static string TextField(Rect position, string text) { Control(position); return Limit(text, -1); }
-        public static string TextArea(Rect position, string text, int maxLength) { Control(position); return Limit(text, maxLength); }
+        public static string TextField(Rect position, string text) { Control(position, "GUI text", text); return Limit(text, -1); }
+        public static string TextArea(Rect position, string text, int maxLength) { Control(position, "GUI text", text); return Limit(text, maxLength); }
 
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
         {

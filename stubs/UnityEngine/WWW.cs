@@ -25,6 +25,9 @@ namespace UnityEngine
             public string Error;
         }
 
+        /// <summary>Requests not yet answered: the host's waits keep to the clock while there are any.</summary>
+        internal static int s_inFlight;
+
         private readonly Task<Result> m_task;
         private Result m_result;
         private Texture2D m_texture;
@@ -50,6 +53,7 @@ namespace UnityEngine
         private static async Task<Result> Send(string url, byte[] postData, Dictionary<string, string> headers)
         {
             Result r = new Result();
+            System.Threading.Interlocked.Increment(ref s_inFlight);
             try
             {
                 HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -85,6 +89,10 @@ namespace UnityEngine
                 while (inner.InnerException != null) inner = inner.InnerException;
                 r.Error = inner.Message;
                 if (string.IsNullOrEmpty(r.Error)) r.Error = e.GetType().Name;
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref s_inFlight);
             }
             return r;
         }
