@@ -184,6 +184,8 @@ public class PurchaseService : MonoBehaviour
         Purchases.Add(BuildItem("1 Freeze", "Get 1 Freeze Item", "com.briritec.crystaltower.freeze", 20f, 4));
         Purchases.Add(BuildItem("5 Freezes", "Get 5 Freeze Items", "com.briritec.crystaltower.freezes5", 90f, 5));
         Purchases.Add(BuildItem("10 Freezes", "Get 10 Freeze Items", "com.briritec.crystaltower.freezes", 160f, 6));
+        Purchases.Add(BuildItem("Earn 100 Crystals", "Recommend the Game to your friends and get 100 Crystals",
+                                "com.briritec.crystaltower.earncrystal", 0f, GetOrderById("com.briritec.crystaltower.earncrystal"), true));
 
         // Real-money packs are added a second later and IsLoading is cleared a second after that,
         // so reloads are refused for about two seconds.

@@ -170,10 +170,14 @@ public class SelectLevel : MonoBehaviour
 	private void GoToStoreNoButtonClicked()
 	{
 		_isModalWindow = false;
+		_dialogBox.LeftButtonClicked -= GoToStoreYesButtonClicked;
+		_dialogBox.RightButtonClicked -= GoToStoreNoButtonClicked;
 	}
 
 	private void GoToStoreYesButtonClicked()
 	{
+		_dialogBox.LeftButtonClicked -= GoToStoreYesButtonClicked;
+		_dialogBox.RightButtonClicked -= GoToStoreNoButtonClicked;
 		switch (_button)
 		{
 			case StoreHUD.StoreHUDButton.Lives:
@@ -325,8 +329,6 @@ public class SelectLevel : MonoBehaviour
 		_dialogBox.Title = string.Empty;
 
 		_dialogBox.Show("Yes", "No");
-		// The Yes and No handlers do not unsubscribe themselves, so each HUD click adds another
-		// pair to the shared _dialogBox.
 		_dialogBox.LeftButtonClicked += GoToStoreYesButtonClicked;
 		_dialogBox.RightButtonClicked += GoToStoreNoButtonClicked;
 	}

@@ -314,10 +314,14 @@ public class SelectLevelPack : MonoBehaviour
 	private void GoToStoreNoButtonClicked()
 	{
 		_isModalWindow = false;
+		_dialogBox.LeftButtonClicked -= GoToStoreYesButtonClicked;
+		_dialogBox.RightButtonClicked -= GoToStoreNoButtonClicked;
 	}
 
 	private void GoToStoreYesButtonClicked()
 	{
+		_dialogBox.LeftButtonClicked -= GoToStoreYesButtonClicked;
+		_dialogBox.RightButtonClicked -= GoToStoreNoButtonClicked;
 		switch (_button)
 		{
 			case StoreHUD.StoreHUDButton.Lives:

@@ -269,6 +269,10 @@ public class StoreWindow : MonoBehaviour
 
 			InstantiatePurchaseItem(item);
 		}
+		if (firstReal != null && Common.RecommendedSocials < 3)
+		{
+			InstantiatePurchaseItem(firstReal, "EarnCrystalPurchase");
+		}
 		_currentGamePurchasePosition -= ItemsSpace * 1.5f;
 		_currentRealPurchasePosition -= ItemsSpace * 1.5f;
 		SetCameraMinYPosition();
@@ -631,6 +635,7 @@ public class StoreWindow : MonoBehaviour
 		_input = GetComponent<InputController>();
 		_input.Drag += InputOnDrag;
 		_input.Scroll += InputOnScroll;
+		_input.Swipe += MoveCameraByXAxis;
 		StoreHUD.Instance.OnButtonClicked += OnHUDButtonClicked;
 		Destroy(GetCrystalsButton.gameObject);
 		Destroy(RestorePuchasesButton);

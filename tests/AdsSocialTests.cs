@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,9 +11,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The ad banner and the social recommendation, run in-process through the host's builders and
-/// input, with their outside services answered by a local HTTP server that the game's own settings
-/// point at (ADS_SERVICE, AUTH_SERVICE).
+/// The ad banner (in-process, through the host's builders and input) and the social
+/// recommendation (through the host), with their outside services answered by a local HTTP server
+/// that the settings point at (ADS_SERVICE, AUTH_SERVICE, TWITTER_SERVICE).
 /// </summary>
 public class AdsSocialTests : IDisposable
 {
@@ -48,39 +48,40 @@ public class AdsSocialTests : IDisposable
 		}
 	}
 
+	/// <summary>
+	/// The store's earn-crystal item, a swipe away on the real-money side, opens the network
+	/// chooser. Facebook, with the token service saying no, ends in the game's refusal and the
+	/// store answers again; Twitter, signed in through a local server, posts the default text and
+	/// pays 100 crystals, and with that the third network the item is gone.
+	/// </summary>
 	[Fact]
-	public void RecommendAnswersTheChoicePollsTheTokenServiceAndOpensThePostWithTheDefaultText()
+	public void EarnCrystalItemRecommendsTheGameAndPaysOnceAPostGoesThrough()
 	{
 		using (var s = new Session())
-		using (var server = new LocalServer((url, path) => path.StartsWith("/token?") ? Encoding.UTF8.GetBytes("failed") : null))
+		using (var server = new LocalServer((url, path) => Encoding.UTF8.GetBytes(
+			path.StartsWith("/token?social=Facebook") ? "failed" :
+			path.StartsWith("/token?social=Twitter") ? "1234" :
+			path == "/oauth/request_token" ? "oauth_token=rt&oauth_token_secret=rs" :
+			path == "/oauth/access_token" ? "oauth_token=at&oauth_token_secret=as&user_id=1&screen_name=player" : "{}")))
 		{
-			var player = Start(s, RuntimePlatform.WindowsPlayer, "AUTH_SERVICE", server.Url + "token");
-			player.Command("click MenuStore");
-			Until(() => RecommendViaSocial.Instance != null);
-			var finished = new List<string>();
-			RecommendViaSocial.Instance.Finished += (network, ok) => finished.Add(network + " " + ok);
+			Environment.SetEnvironmentVariable("AUTH_SERVICE", server.Url + "token");
+			Environment.SetEnvironmentVariable("TWITTER_SERVICE", server.Url);
+			var item = new[] { "wait 2", "click MenuStore", "wait 3", "drag Camera -600 0", "wait 2", "click BuyButton 7", "wait 1" };
+			s.Run(item.Concat(new[] { "show", "tap 413 423", "wait 6", "show", "tap 512 644", "wait 2", "click BuyButton 7", "wait 1", "show" }).ToArray());
+			var shows = s.Shows("Store");
+			Assert.Contains("GUI button FacebookLogo (tap 413 423)", shows[0]);
+			Assert.Contains("GUI label You have refused Authorization (tap 512 644)", shows[1]);
+			Assert.Contains("GUI button TwitterLogo (tap 608 423)", shows[2]);
+			Assert.Equal(0, s.GetInt("RecommendedOnWall"));
 
-			// Run as StoreWindow's earn-crystal item would (that item is never listed). Not signed in:
-			// Facebook's logo (131 px square at 65, 50 in the 460x230 window at 282, 230), then the
-			// token service says no.
-			RecommendViaSocial.Instance.Run(3);
-			Tap(412, 345);
-			var guid = ((SocialRecommendBase)Field(RecommendViaSocial.Instance, "_social")).Guid;
-			Until(() => server.Requests.Contains("/token?social=Facebook&guid=" + guid));
-			Until(() => (string)Field(Page<MessageBoxUIPage>(), "_message") == "You have refused Authorization");
-			Tap(512, 100);
-			Assert.Equal(new[] { "Facebook False" }, finished);
-
-			// Signed in: the post window opens with the default text; its Cancel (245x16 at 493, 505
-			// in the window at 102, 162) ends the flow.
-			PlayerPrefs.SetString("FacebookTokenKey", "token");
-			RecommendViaSocial.Instance.Run(3);
-			Tap(412, 345);
-			Assert.True(Page<SocialPostWindow>().enabled);
-			Assert.Equal("Hey, check this amazing game " + RecommendViaSocial.URLDefault, Field(Page<SocialPostWindow>(), "_message"));
-			Tap(717, 675);
-			Assert.Equal(new[] { "Facebook False", "Facebook False" }, finished);
-			Assert.False(Page<SocialPostWindow>().enabled);
+			s.Set("RecommendedOnWall", 1).Run(item.Concat(new[] { "tap 512 423", "wait 7", "show", "tap 306 93", "wait 2", "show" }).ToArray());
+			shows = s.Shows("Store");
+			Assert.Contains("GUI text Hey, check this amazing game " + RecommendViaSocial.URLDefault, shows[0]);
+			Assert.Contains("GUI button Post (tap 306 93)", shows[0]);
+			Assert.Contains(server.Requests, r => r.StartsWith("/1.1/statuses/update.json?status=Hey"));
+			Assert.Contains("CrystalsLabel: 100", shows[1]);
+			Assert.DoesNotContain("EARN 100", shows[1]);
+			Assert.Equal(new[] { 100, 3 }, new[] { s.GetInt("PurchasedCrystals"), s.GetInt("RecommendedOnWall") });
 		}
 	}
 
@@ -119,6 +120,7 @@ public class AdsSocialTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("ADS_SERVICE", null);
 		Environment.SetEnvironmentVariable("AUTH_SERVICE", null);
+		Environment.SetEnvironmentVariable("TWITTER_SERVICE", null);
 	}
 
 	/// <summary>
@@ -133,30 +135,6 @@ public class AdsSocialTests : IDisposable
 			Player.Frame();
 			Thread.Sleep(1);
 		}
-	}
-
-	/// <summary>
-	/// A left press and release at a GUI point (IMGUI's top-left origin), as a player taps the
-	/// IMGUI pages.
-	/// </summary>
-	private static void Tap(float x, float y)
-	{
-		Engine.MousePosition = new Vector3(x, Screen.height - y, 0);
-		Engine.SetMouseButton(0, true);
-		Player.Frame();
-		Engine.SetMouseButton(0, false);
-		Player.Frame();
-		Player.Frame();
-	}
-
-	private static T Page<T>() where T : UIPageBase
-	{
-		return UIPage.GetUIPage<T>();
-	}
-
-	private static object Field(object target, string name)
-	{
-		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
 	/// <summary>

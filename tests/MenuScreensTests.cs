@@ -120,7 +120,7 @@ public class MenuScreensTests
 				"drag Camera 0 1000", "wait 1", "click BuyButton", "wait 1", "click LivesButton", "wait 1", "click BuyButton", "wait 1",
 				"click FreezesButton", "wait 1", "click BuyButton", "wait 1", "click LivesButton", "wait 1", "click BuyButton", "wait 1", "show",
 				"click Button2", "wait 1", "click BackButton", "wait 2");
-			Assert.Equal(new[] { "1 LIFE", "10", "5 LIVES", "45", "10 LIVES", "80", "1 FREEZE", "20", "5 FREEZES", "90", "10 FREEZES", "160" },
+			Assert.Equal(new[] { "1 LIFE", "10", "5 LIVES", "45", "10 LIVES", "80", "1 FREEZE", "20", "5 FREEZES", "90", "10 FREEZES", "160", "EARN 100", "0" },
 				s.Lines.TakeWhile(l => !l.StartsWith("Flurry: Store1_Buy")).Where(l => l.StartsWith("Title: ") || l.StartsWith("Price: ")).Select(l => l.Split(": ")[1]));
 			Assert.DoesNotContain(s.Lines, l => l.Contains("Crystals to the Game"));
 			Assert.Contains("2-Message: You need 10 Crystals to buy this item but you only have 5 Crystals.", s.Lines);

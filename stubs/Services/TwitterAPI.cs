@@ -1,7 +1,8 @@
 // Stand-in for the Twitter sign-in helper (Twitter.API) the game's Twitter code was written
 // against: it builds the OAuth 1.0a requests (request token, authorize page, access token, signed
 // Authorization header for a tweet) from the values given. The real host cannot be reached here,
-// so the requests end with an error; tests may point BaseUrl at a local server.
+// so the requests end with an error; TWITTER_SERVICE (when set) replaces its address, e.g. with a
+// local server.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +17,7 @@ namespace Twitter
 		/// <summary>
 		/// Address every request and page is built on; ends with a slash.
 		/// </summary>
-		public static string BaseUrl = "https://api.twitter.com/";
+		public static string BaseUrl = Environment.GetEnvironmentVariable("TWITTER_SERVICE") ?? "https://api.twitter.com/";
 
 		/// <summary>
 		/// Tweet address; {0} is the URL-encoded status text.

@@ -223,7 +223,7 @@ public class iTween : MonoBehaviour
 		_cameraFade.transform.position = new Vector3(0.5f, 0.5f, 1000f);
 		var texture = _cameraFade.AddComponent<GUITexture>();
 		texture.texture = new Texture2D(1, 1);
-		texture.pixelInset = new Rect(0f, 0f, Screen.width, Screen.height);
+		texture.pixelInset = new Rect(-Screen.width / 2f, -Screen.height / 2f, Screen.width, Screen.height);
 		texture.color = new Color(0f, 0f, 0f, 0f);
 		return _cameraFade;
 	}
