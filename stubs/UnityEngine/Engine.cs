@@ -148,6 +148,7 @@ namespace UnityEngine
             s_tickers.Clear();
             s_cameras.Clear();
             s_colliders.Clear();
+            s_bodies.Clear();
             s_startQueue.Clear();
             s_pendingDestroys.Clear();
             Coroutines.Clear();
@@ -253,6 +254,8 @@ namespace UnityEngine
 
             s_phase = Phase.FixedUpdate;
             CallAll("FixedUpdate");
+            foreach (Rigidbody body in s_bodies.ToArray())
+                if (!body.m_destroyed && body.m_gameObject.IsLive) body.Step(s_deltaTime);
             Coroutines.RunPhase(Phase.FixedUpdate);
 
             s_phase = Phase.Start;

@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static readonly List<Component> s_tickers = new List<Component>();
         internal static readonly List<Camera> s_cameras = new List<Camera>();
         internal static readonly List<Collider> s_colliders = new List<Collider>();
+        internal static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
         internal static readonly List<MonoBehaviour> s_startQueue = new List<MonoBehaviour>();
 
         private struct PendingDestroy
@@ -40,6 +41,7 @@ namespace UnityEngine
             if (!ReferenceEquals(cam, null)) s_cameras.Add(cam);
             Collider col = c as Collider;
             if (!ReferenceEquals(col, null)) s_colliders.Add(col);
+            if (c is Rigidbody) s_bodies.Add((Rigidbody)c);
         }
 
         internal static void Compact()
@@ -49,6 +51,7 @@ namespace UnityEngine
             s_tickers.RemoveAll(c => c.m_destroyed);
             s_cameras.RemoveAll(c => c.m_destroyed);
             s_colliders.RemoveAll(c => c.m_destroyed);
+            s_bodies.RemoveAll(c => c.m_destroyed);
         }
 
         /// <summary>Scene objects (not prefabs, not destroyed) in creation order, active or not.</summary>

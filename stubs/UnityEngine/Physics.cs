@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Physics raycasts against box colliders, Collider, Rigidbody (values only, no dynamics)
+// Stand-in for the Unity engine: Physics raycasts against box colliders, Collider, Rigidbody (plain gravity and forces, resting on the collider below)
 using System;
 using System.Collections.Generic;
 
@@ -148,14 +148,53 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps its values; there are no dynamics, so nothing ever moves by itself.</summary>
+    /// <summary>Plain dynamics: no rotation, toppling or sideways collisions.</summary>
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public float mass = 1f;
         public bool useGravity = true;
         public bool isKinematic;
+        private Vector3 m_force;
 
-        public void AddForce(Vector3 force) { }
+        public void AddForce(Vector3 force) { m_force += force; }
+
+        /// <summary>
+        /// One fixed step: a non-kinematic body gains gravity and its forces over its mass, and moves by
+        /// its velocity; moving down, it rests on top of the nearest collider below that overlaps it
+        /// across (not its own hierarchy's), which takes all its speed.
+        /// </summary>
+        internal void Step(float dt)
+        {
+            Vector3 force = m_force;
+            m_force = Vector3.zero;
+            if (isKinematic) return;
+            velocity += ((useGravity ? new Vector3(0f, -9.81f, 0f) : Vector3.zero) + force / mass) * dt;
+            Vector3 move = velocity * dt;
+            Collider own = collider;
+            Bounds b = own != null ? own.bounds : new Bounds(transform.position, Vector3.zero);
+            float top = float.NegativeInfinity;
+            if (move.y < 0f)
+                foreach (Collider c in Engine.s_colliders)
+                {
+                    if (c.m_destroyed || !c.enabled || !c.m_gameObject.IsLive || Owns(c.transform)) continue;
+                    Bounds o = c.bounds;
+                    if (o.min.x < b.max.x && o.max.x > b.min.x && o.min.z < b.max.z && o.max.z > b.min.z
+                        && o.max.y <= b.min.y + 1e-3f && o.max.y >= b.min.y + move.y && o.max.y > top) top = o.max.y;
+                }
+            if (top > float.NegativeInfinity)
+            {
+                move.y = top - b.min.y;
+                velocity = Vector3.zero;
+            }
+            transform.position += move;
+        }
+
+        private bool Owns(Transform t)
+        {
+            for (; !ReferenceEquals(t, null); t = t.m_parent)
+                if (ReferenceEquals(t, transform)) return true;
+            return false;
+        }
     }
 }
