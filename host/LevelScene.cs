@@ -109,6 +109,7 @@ public static partial class Scenes
 		var title = slider.transform.Find("Title").gameObject;
 		title.AddComponent<MeshRenderer>();
 		var sample = Make("Sample", title, typeof(Rigidbody));
+		sample.rigidbody.isKinematic = true; // the scene holds it still
 		sample.tag = "BlueFigureNonGame";
 		Mesh("Box02", sample);
 		sample.AddComponent<Cube>();

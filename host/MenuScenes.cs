@@ -205,7 +205,7 @@ public static partial class Scenes
 		if (slider.TransparentBackground)
 		{
 			title.tag = "BlueFigureNonGame";
-			title.AddComponent<Rigidbody>();
+			title.AddComponent<Rigidbody>().isKinematic = true; // the scene holds it still
 			title.AddComponent<Block2x2x1>();
 		}
 	}
