@@ -12,7 +12,7 @@ public static partial class Scenes
 		BuildShared();
 		var platform = Make("Platform", null, typeof(BoxCollider));
 		platform.tag = "Platform";
-		Box(platform, new Vector3(6, 0.2f, 6)).center = new Vector3(0, -0.1f, 0);
+		Box(platform, new Vector3(4, 0.2f, 4)).center = new Vector3(0, -0.1f, 0); // as wide as the tower: a block shifted off its side falls
 		Mesh("Platform01", platform);
 		Tower(level);
 
