@@ -78,6 +78,10 @@ public class Player
 			case "wait":
 				Engine.Run(Number(words[1]));
 				break;
+			case "move": // stands in for the toppling that the plain physics does not compute
+				Find(words[1]).transform.position += new Vector3(Number(words[2]), Number(words[3]), Number(words[4]));
+				Frame();
+				break;
 			case "show":
 				foreach (var text in Show())
 					_output(text);

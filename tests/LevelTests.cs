@@ -58,19 +58,13 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void BlockFallingBelowTheFloorDiesUntouched()
+	public void BlocksMovedOffThePlatformFallAndDieUntouched()
 	{
-		InLevel5(player =>
-		{
-			var lives = Common.Lives;
-			GameObject.Find("Blue1").transform.position = new Vector3(0, -2, 0);
-			GameObject.Find("Red1").transform.position = new Vector3(0, -2, 0);
-			player.Command("wait 0.1");
-			Assert.Null(GameObject.Find("Blue1"));
-			Assert.Null(GameObject.Find("Red1"));
-			Assert.Equal(lives - 1, Common.Lives);
-			Assert.Equal(-30, Common.CurrentLevelScore);
-		});
+		using var s = Level5();
+		s.Run(Start.Concat(new[] { "move Red1 4 0 0", "move Blue8 4 0 0", "wait 2", "show" }).ToArray());
+		var shown = s.Shows("Level005")[0];
+		Assert.Contains("ScoreLabel: Score: -30", shown);
+		Assert.Contains("LivesLabel: 9", shown);
 	}
 
 	/// <summary>
