@@ -93,6 +93,10 @@ public class Player
 				Engine.SendApplicationPause(words[0] == "background");
 				Frame();
 				break;
+			case "move": // stands in for the toppling that the plain physics does not compute
+				Find(words[1]).transform.position += new Vector3(Number(words[2]), Number(words[3]), Number(words[4]));
+				Frame();
+				break;
 			case "show":
 				foreach (var text in Show())
 					_output(text);

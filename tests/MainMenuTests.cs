@@ -83,9 +83,9 @@ public class MainMenuTests
 		using (var s = new Session())
 		{
 			var player = new Player(s.PrefsPath, RuntimePlatform.WindowsPlayer, _ => { });
-			player.Command("wait 1");
+			player.Command("wait 1.7"); // the first cube has fallen into view
 			var cube = Object.FindObjectsOfType(typeof(SimpleBlock)).Cast<SimpleBlock>().First();
-			player.Click(cube.gameObject);
+			player.Command("click Cube(Clone)");
 			Assert.True(cube == null);
 			Assert.NotEmpty(Object.FindObjectsOfType(typeof(Debris)));
 		}
