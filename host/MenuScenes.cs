@@ -20,7 +20,7 @@ public static partial class Scenes
 	/// <summary>
 	/// A pack's caption: its description in the game's enum, else its name.
 	/// </summary>
-	public static string PackText(LevelPack pack)
+	private static string PackText(LevelPack pack)
 	{
 		var description = EnumDescription.GetAttributes(pack);
 		return description != null ? description.Description : pack.ToString();

@@ -56,7 +56,9 @@ public static partial class Scenes
 
 	public static GameObject DebrisPrefab()
 	{
-		return Prefab(Make("Debris", null, typeof(Debris)));
+		var debris = Make("Debris", null, typeof(Debris));
+		Mesh("Shard", debris).transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+		return Prefab(debris);
 	}
 
 	/// <summary>

@@ -112,7 +112,6 @@ public class Bonus : MonoBehaviour
         this.DelayedStart(() => _beam.TurnOn(this), 0.3f); //0.3 wait while bonus changing texture
         _trail.Show(blockPosition, this);
 
-        audio.loop = true;
         audio.PlayIfNeed(true);
 
         // Covers the 0.5 second gap before IsMoving turns true, so a second Go in that window is

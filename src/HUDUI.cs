@@ -32,6 +32,13 @@ public class HUDUI : MonoBehaviour
     private string _showScore;
     private const string ScoreFormat = "Score: {0}";
     public UIButton FreezeButton;
+    private UILabel _freezeButtonLabel;
+    private List<DockUI> _dockUis;        
+    public UILabel CrystalIconLabel;
+    public UILabel LivesIconLabel;
+    private Transform _crystalIcon;
+    private Transform _lifeIcon;
+    private Transform _scoreChangeAnchor;
 
     /// <summary>
     /// Screen-pixel position of the freeze button: its world position through the UI camera's
@@ -45,14 +52,6 @@ public class HUDUI : MonoBehaviour
             return new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
         }
     }
-
-    private UILabel _freezeButtonLabel;
-    private List<DockUI> _dockUis;        
-    public UILabel CrystalIconLabel;
-    public UILabel LivesIconLabel;
-    private Transform _crystalIcon;
-    private Transform _lifeIcon;
-    private Transform _scoreChangeAnchor;
 
     private void Awake()
     {

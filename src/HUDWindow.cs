@@ -52,15 +52,10 @@ public class HUDWindow : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Without a StoreHUD in the scene, Android's Back key still leaves the window.
+	/// Nothing each frame: the StoreHUD answers the Back key.
 	/// </summary>
 	protected void BaseUpdate()
 	{
-		if (StoreHUD.Instance == null && Application.platform == RuntimePlatform.Android &&
-		    Input.GetKeyDown(KeyCode.Escape))
-		{
-			OnBack();
-		}
 	}
 	#endregion Base Messages
 

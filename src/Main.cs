@@ -1651,7 +1651,7 @@ public class Main : MonoBehaviour
                     {
                         _dlgBox.Size = new Vector2(40, 40);
                     }
-                    _dlgBox.Show(null, "OK", tweenScaleAndPosition: true);
+                    _dlgBox.Show(null, "OK");
                     return;
                 }
 

@@ -19,7 +19,6 @@ public class SelectorCube : MonoBehaviour
 	/// </summary>
 	public Texture2D[] Items
 	{
-		get { return _items; }
 		set
 		{
 			_items = value ?? new Texture2D[0];

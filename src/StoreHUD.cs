@@ -75,7 +75,6 @@ public class StoreHUD : MonoBehaviour
 	/// </summary>
 	public bool Active
 	{
-		get { return this != null && gameObject.active; }
 		set
 		{
 			// A bar already destroyed with its scene has nothing left to show or hide.

@@ -156,8 +156,8 @@ public class LevelTests
 		InLevel5(player =>
 		{
 			var camera = Camera.main.transform;
-			var platform = GameObject.FindWithTag("Platform").transform.position;
-			Func<float> distance = () => Vector3.Distance(camera.position, platform + new Vector3(0, camera.position.y - platform.y, 0));
+			var platform = GameObject.FindGameObjectWithTag("Platform").transform.position;
+			Func<float> distance = () => (camera.position - platform - new Vector3(0, camera.position.y - platform.y, 0)).magnitude;
 			var far = distance();
 			player.Command("drag Flare 200 -100");
 			Assert.Equal(200 * 180.0 / Screen.width, camera.eulerAngles.y, 0.01);

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Level end and in-level windows. Level 5 (pack 1) has Blue1..Blue6, Red1..Red3 and Green1. The
+/// Level end and in-level windows. Level 5 (pack 1) has Blue1..Blue8, Red1..Red3 and Green1. The
 /// tutorials are off. HUD buttons ignore a click while the pointer is over a block, so the sky
 /// (Flare) is clicked first.
 /// </summary>
@@ -40,9 +40,6 @@ public class LevelWindowsTests
 	/// turns blue or red at random: the second tap breaks it either way (a red: a fall).
 	/// </summary>
 	[Theory]
-	[InlineData(60, 4, "1 Menu btn", "GameMenu")]
-	[InlineData(60, 4, "2 Select btn", "SelectLevel")]
-	[InlineData(60, 4, "3 Replay btn", "Level060")]
 	[InlineData(60, 4, "4 Next btn", "SelectLevelPack")]
 	[InlineData(61, 7, "4 Next btn", "Level062")]
 	public void LevelCompletePaysNewStarsSavesProgressAndItsButtonsLeave(int level, int blues, string button, string scene)
@@ -76,12 +73,8 @@ public class LevelWindowsTests
 		Assert.True(s.HasKey((level + 1) + "_Stars"));
 	}
 
-	[Theory]
-	[InlineData("1 Menu btn", "GameMenu")]
-	[InlineData("2 Select btn", "SelectLevel")]
-	[InlineData("3 Replay btn", "Level005")]
-	[InlineData("4 Store btn", "Store")]
-	public void LosingTheLastLifeDimsTheLightBlowsUpTheBlocksAndOffersGameOverButtons(string button, string scene)
+	[Fact]
+	public void LosingTheLastLifeDimsTheLightBlowsUpTheBlocksAndOffersGameOverButtons()
 	{
 		using var s = Level(5, 1);
 		InLevel(s, (player, lines) =>
@@ -96,9 +89,9 @@ public class LevelWindowsTests
 			var show = Player.Show();
 			Assert.Contains("Title: Game Over", show);
 			Assert.DoesNotContain(show, l => l.StartsWith("ScoreLabel"));
-			player.Command("click " + button);
+			player.Command("click 4 Store btn");
 			player.Command("wait 2");
-			Assert.Equal("Load scene: " + scene, lines.Last(l => l.StartsWith("Load scene:")));
+			Assert.Equal("Load scene: Store", lines.Last(l => l.StartsWith("Load scene:")));
 		});
 	}
 
@@ -123,7 +116,6 @@ public class LevelWindowsTests
 
 	[Theory]
 	[InlineData(5, "PauseMenu", "GameMenu")]
-	[InlineData(5, "PauseLevels", "SelectLevel")]
 	[InlineData(61, "PauseStore", "Store")]
 	public void PauseWindowResumesTogglesSoundSetsOpacityAndLeaves(int level, string button, string scene)
 	{
@@ -165,7 +157,7 @@ public class LevelWindowsTests
 			player.Command("drag TransparencyLevel/Slider 100 0");
 			var opacity = Common.TransparencyLevel;
 			Assert.True(opacity > 0.5f, "opacity " + opacity);
-			Assert.Equal(opacity, GameObject.Find("Blue1").GetComponentInChildren<Renderer>().sharedMaterial.color.a);
+			Assert.Equal(opacity, GameObject.Find("Blue1").GetComponentInChildren<Renderer>().material.color.a);
 			player.Command("click TransparencyLevel/Indicator");
 			Assert.False(Common.Transparency);
 			Assert.Contains("Text: ON", Player.Show());

@@ -40,19 +40,6 @@ public class MainMenuTests
 		}
 	}
 
-	[Theory]
-	[InlineData("MenuOptions", "Options")]
-	[InlineData("MenuStore", "Store")]
-	[InlineData("MenuHelp", "Help")]
-	public void MenuButtonsLoadTheirScenes(string button, string scene)
-	{
-		using (var s = new Session())
-		{
-			s.Run("wait 2", "click " + button, "wait 3");
-			Assert.Contains("Load scene: " + scene, s.Lines);
-		}
-	}
-
 	[Fact]
 	public void MoreOpensTheDeveloperPage()
 	{

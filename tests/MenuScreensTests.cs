@@ -30,12 +30,12 @@ public class MenuScreensTests
 				"scroll -1", "wait 1", "click FaceLockedPlane", "wait 1", "show", "click Button1", "wait 3", "show",
 				"click BackButton", "wait 2", "scroll -1", "wait 1", "click FaceLockedPlane", "wait 1", "show", "click Button2", "wait 1",
 				"click TexturedCube(Clone) 2", "wait 1", "click TexturedCube(Clone)", "wait 1", "click Camera", "wait 3", "show");
-			Assert.Equal(new[] { LevelPack.General, LevelPack.USATowers, LevelPack.WorldTowers }.Select(Scenes.PackText), s.Lines.Where(l => l.StartsWith("BackgroundCubeLabelFront")).Take(3).Select(l => l.Substring(26)));
+			Assert.Equal(new[] { "Crystal Towers", "US Towers", "World Towers" }, s.Lines.Where(l => l.StartsWith("BackgroundCubeLabelFront")).Take(3).Select(l => l.Substring(26)));
 			Assert.Equal(2, s.Lines.TakeWhile(l => !l.StartsWith("2-Message")).Count(l => l == "Price: 50"));
 			Assert.Contains("2-Message: It will cost 50 Crystals to unlock this level pack. You have 60 Crystals. Are you sure you want to proceed?", s.Lines);
 			Assert.Contains("TitleLabel: US Towers", s.Lines);
 			Assert.Contains("2-Message: You need 50 Crystals to unlock this level pack but you only have 10 Crystals. Earn more Crystals on the earlier levels.", s.Lines);
-			Assert.Equal("TitleLabel: " + Scenes.PackText(LevelPack.General), s.Lines.Last(l => l.StartsWith("TitleLabel")));
+			Assert.Equal("TitleLabel: Crystal Towers", s.Lines.Last(l => l.StartsWith("TitleLabel")));
 			Assert.Equal(1, s.GetInt("USATowers_LevelPack"));
 			Assert.Equal(10, s.GetInt("CollectedCrystals"));
 
@@ -99,9 +99,9 @@ public class MenuScreensTests
 			{
 				player.Command("click " + button);
 				player.Command("wait 1");
-				return Mathf.Round(Camera.main.transform.position.x);
+				return Mathf.RoundToInt(Camera.main.transform.position.x);
 			});
-			Assert.Equal(new[] { 20f, 40f, 40f, 20f }, xs.ToArray());
+			Assert.Equal(new[] { 20, 40, 40, 20 }, xs.ToArray());
 
 			s.Set("ShowTutorial", 0).Set("BonusHelpFreeze", 1);
 			s.Run("wait 2", "click MenuHelp", "wait 3", "click BackButton", "wait 2", "click MenuHelp", "wait 3", "click TutorialButton", "wait 2");

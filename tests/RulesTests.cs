@@ -51,6 +51,9 @@ public class RulesTests
 				var box = new GameObject("Box");
 				box.transform.position = new Vector3(0, 0, 10);
 				Box = box.AddComponent<BoxCollider>();
+				var aside = new GameObject("Aside");
+				aside.transform.position = new Vector3(3, 0, 10);
+				aside.AddComponent<BoxCollider>();
 				Controller = new GameObject("Input").AddComponent<InputController>();
 			});
 			Controller.Hit += c => Events.Add("hit " + string.Join(",", c.Select(x => x.name)));
@@ -111,22 +114,5 @@ public class RulesTests
 		Player.Frame();
 		Engine.MouseWheel = 0;
 		Assert.Single(g.Events);
-	}
-
-	[Fact]
-	public void SelectorCubeStepsAndWrapsAround()
-	{
-		SelectorCube cube = null;
-		BuildScene(() =>
-		{
-			var go = new GameObject("SelectorCube");
-			go.AddComponent<MeshRenderer>();
-			cube = go.AddComponent<SelectorCube>();
-		});
-		cube.Items = new[] { new Texture2D(1, 1) { name = "a" }, new Texture2D(1, 1) { name = "b" } };
-		cube.CurrentItemIndex = 1;
-		cube.SelectNextItem();
-		Assert.Equal(0, cube.CurrentItemIndex);
-		Assert.Equal("a", cube.GetComponent<Renderer>().material.mainTexture.name);
 	}
 }

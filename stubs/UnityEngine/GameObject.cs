@@ -195,8 +195,6 @@ namespace UnityEngine
             return Engine.FindGameObject(name);
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Engine.SceneObjects())
@@ -211,24 +209,10 @@ namespace UnityEngine
                 if (go.m_tag == tag && go.activeInHierarchy) list.Add(go);
             return list.ToArray();
         }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            GameObject go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            go.AddComponent<BoxCollider>();
-            return go;
-        }
     }
 
     public enum SendMessageOptions
     {
         DontRequireReceiver = 1
-    }
-
-    public enum PrimitiveType
-    {
-        Cube = 3
     }
 }

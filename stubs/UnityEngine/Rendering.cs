@@ -214,12 +214,6 @@ namespace UnityEngine
             }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_sharedMaterials.Length == 0 ? null : m_sharedMaterials[0]; }
-            set { SetFirst(value); }
-        }
-
         private void SetFirst(Material m)
         {
             if (m_sharedMaterials.Length == 0) m_sharedMaterials = new Material[1];
