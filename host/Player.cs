@@ -124,7 +124,7 @@ public class Player
 
 	/// <summary>
 	/// The scene name, then the text of every active, enabled, not fully transparent UILabel and
-	/// TextMesh.
+	/// TextMesh, the IMGUI controls of the last frame and the shown GUITextures, with the point to tap.
 	/// </summary>
 	public static List<string> Show()
 	{
@@ -152,7 +152,7 @@ public class Player
 
 	/// <summary>
 	/// The Nth active object of that name, in the order the scene made them (level N's cube, the
-	/// store's Nth item from the top).
+	/// store's Nth item).
 	/// </summary>
 	public static GameObject Find(string name, int n = 1)
 	{
