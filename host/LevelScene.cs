@@ -150,9 +150,11 @@ public static partial class Scenes
 		GameObject previous = hud.LivesIconLabel.gameObject;
 		foreach (var name in new[] { "2LifeIcon", "CrystalsLabel", "4CrystalIcon" })
 		{
-			var item = name.EndsWith("Icon") ? Make(name, root, typeof(UISprite), typeof(BoxCollider)) : Label(name, root).gameObject;
+			var icon = name.EndsWith("Icon");
+			var item = icon ? Make(name, root, typeof(UISprite), typeof(BoxCollider)) : Label(name, root).gameObject;
 			item.transform.localPosition = new Vector3(0, 330, 0);
-			item.transform.localScale = name.EndsWith("Icon") ? new Vector3(40, 40, 1) : Vector3.one;
+			if (icon)
+				item.transform.localScale = new Vector3(40, 40, 1);
 			var dock = item.AddComponent<DockUI>();
 			dock.ParentSpriteUI = previous;
 			dock.ParentSide = DockUI.Dock.Right;
