@@ -7,7 +7,7 @@ public static partial class Scenes
 	/// <summary>
 	/// RecommendViaSocial with SocialRecommendManager, and the UIPage holding the IMGUI pages the
 	/// flow opens (each waits disabled until its Show). AUTH_SERVICE (when set) replaces the
-	/// manager's token service address.
+	/// manager's token service address, FACEBOOK_SERVICE the Facebook graph address.
 	/// </summary>
 	public static void BuildSocial()
 	{
@@ -17,6 +17,7 @@ public static partial class Scenes
 		manager.FacebookSettings = new SocialRecommendManager.FacebookSetting();
 		manager.TwitterSettings = new SocialRecommendManager.TwitterSetting();
 		manager.BriritecAuthorizationService = Environment.GetEnvironmentVariable("AUTH_SERVICE");
+		SocialRecommendFacebook.GraphUrl = Environment.GetEnvironmentVariable("FACEBOOK_SERVICE") ?? SocialRecommendFacebook.GraphUrl;
 
 		var pages = Make("UIPage", null, typeof(UIPage), typeof(SocialRecommendWindow), typeof(SocialPostWindow),
 			typeof(SocialTokenKeyWindow), typeof(MessageBoxUIPage), typeof(YesNoUIPage));

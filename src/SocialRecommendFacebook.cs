@@ -8,6 +8,8 @@ public class SocialRecommendFacebook : SocialRecommendBase
 {
     private const string RedirectUriFormat = "http://tokens.example/Token.aspx?referrer={0}&guid={1}&redirectUri={2}";
 
+    public static string GraphUrl = "https://graph.facebook.com";
+
     private readonly string _appId = "YOUR_FACEBOOK_APP_ID";
     private readonly string _redirectUri = string.Empty;
 
@@ -37,9 +39,10 @@ public class SocialRecommendFacebook : SocialRecommendBase
     {
         var url =
             string.Format(
-                "https://graph.facebook.com/oauth/authorize?client_id={0}&redirect_uri={1}&type=user_agent&display=page&scope=publish_stream",
+                "{2}/oauth/authorize?client_id={0}&redirect_uri={1}&type=user_agent&display=page&scope=publish_stream",
                 _appId,
-                WWW.EscapeURL(_redirectUri));
+                WWW.EscapeURL(_redirectUri),
+                GraphUrl);
 
         Debug.Log(url);
 
@@ -71,7 +74,7 @@ public class SocialRecommendFacebook : SocialRecommendBase
 		var headersDictionary = new Hashtable();
 		headersDictionary.Add("Content-Type", "application/x-www-form-urlencoded");
 
-		var www = new WWW("https://graph.facebook.com/me/feed", postDataBytes, headersDictionary);
+		var www = new WWW(GraphUrl + "/me/feed", postDataBytes, headersDictionary);
 		yield return www;
 
 		Debug.Log(www.error);
@@ -137,7 +140,7 @@ public class SocialRecommendFacebook : SocialRecommendBase
 		if (!string.IsNullOrEmpty(TokenKey))
 			getDictionary.Add("access_token", TokenKey);
 
-		var www = new WWW("https://graph.facebook.com" + relativePath + SocialRecommendBase.EncodeDictionary(getDictionary, true));
+		var www = new WWW(GraphUrl + relativePath + SocialRecommendBase.EncodeDictionary(getDictionary, true));
 		return www;
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -13,7 +14,7 @@ using Xunit;
 /// <summary>
 /// The ad banner (in-process, through the host's builders and input) and the social
 /// recommendation (through the host), with their outside services answered by a local HTTP server
-/// that the settings point at (ADS_SERVICE, AUTH_SERVICE, TWITTER_SERVICE).
+/// that the settings point at (ADS_SERVICE, AUTH_SERVICE, FACEBOOK_SERVICE, TWITTER_SERVICE).
 /// </summary>
 public class AdsSocialTests : IDisposable
 {
@@ -51,37 +52,45 @@ public class AdsSocialTests : IDisposable
 	/// <summary>
 	/// The store's earn-crystal item, a swipe away on the real-money side, opens the network
 	/// chooser. Facebook, with the token service saying no, ends in the game's refusal and the
-	/// store answers again; Twitter, signed in through a local server, posts the default text and
-	/// pays 100 crystals, and with that the third network the item is gone.
+	/// store answers again; asked again, the token service hands a token, the graph (a local
+	/// server) names the player, the post goes to its feed and pays 100 crystals. Twitter, signed
+	/// in through the same server, pays 100 more, and with that the third network the item is gone.
 	/// </summary>
 	[Fact]
 	public void EarnCrystalItemRecommendsTheGameAndPaysOnceAPostGoesThrough()
 	{
+		var facebookTokens = 0;
 		using (var s = new Session())
 		using (var server = new LocalServer((url, path) => Encoding.UTF8.GetBytes(
-			path.StartsWith("/token?social=Facebook") ? "failed" :
+			path.StartsWith("/token?social=Facebook") ? (facebookTokens++ == 0 ? "failed" : "fb1") :
+			path == "/me?access_token=fb1" ? "{\"name\": \"Ann\"}" :
 			path.StartsWith("/token?social=Twitter") ? "1234" :
 			path == "/oauth/request_token" ? "oauth_token=rt&oauth_token_secret=rs" :
 			path == "/oauth/access_token" ? "oauth_token=at&oauth_token_secret=as&user_id=1&screen_name=player" : "{}")))
 		{
 			Environment.SetEnvironmentVariable("AUTH_SERVICE", server.Url + "token");
+			Environment.SetEnvironmentVariable("FACEBOOK_SERVICE", server.Url.TrimEnd('/'));
 			Environment.SetEnvironmentVariable("TWITTER_SERVICE", server.Url);
 			var item = new[] { "wait 2", "click MenuStore", "wait 3", "drag Camera -600 0", "wait 2", "click BuyButton 7", "wait 1" };
-			s.Run(item.Concat(new[] { "show", "tap 413 423", "wait 6", "show", "tap 512 644", "wait 2", "click BuyButton 7", "wait 1", "show" }).ToArray());
+			s.Run(item.Concat(new[] { "show", "tap 413 423", "wait 6", "show", "tap 512 644", "wait 2", "click BuyButton 7", "wait 1", "show",
+				"tap 413 423", "wait 7", "show", "tap 306 93", "wait 2", "show" }).ToArray());
 			var shows = s.Shows("Store");
 			Assert.Contains("GUI button FacebookLogo (tap 413 423)", shows[0]);
 			Assert.Contains("GUI label You have refused Authorization (tap 512 644)", shows[1]);
 			Assert.Contains("GUI button TwitterLogo (tap 608 423)", shows[2]);
-			Assert.Equal(0, s.GetInt("RecommendedOnWall"));
+			Assert.Contains("GUI label Logged as Ann", shows[3]);
+			Assert.Contains("GUI button Post (tap 306 93)", shows[3]);
+			Assert.Contains(server.Requests, r => r.StartsWith("/me/feed access_token=fb1&message=Hey"));
+			Assert.Contains("CrystalsLabel: 100", shows[4]);
+			Assert.Equal(new[] { 100, 1 }, new[] { s.GetInt("PurchasedCrystals"), s.GetInt("RecommendedOnWall") });
 
-			s.Set("RecommendedOnWall", 1).Run(item.Concat(new[] { "tap 512 423", "wait 7", "show", "tap 306 93", "wait 2", "show" }).ToArray());
+			s.Run(item.Concat(new[] { "tap 512 423", "wait 7", "show", "tap 306 93", "wait 2", "show" }).ToArray());
 			shows = s.Shows("Store");
 			Assert.Contains("GUI text Hey, check this amazing game " + RecommendViaSocial.URLDefault, shows[0]);
-			Assert.Contains("GUI button Post (tap 306 93)", shows[0]);
 			Assert.Contains(server.Requests, r => r.StartsWith("/1.1/statuses/update.json?status=Hey"));
-			Assert.Contains("CrystalsLabel: 100", shows[1]);
+			Assert.Contains("CrystalsLabel: 200", shows[1]);
 			Assert.DoesNotContain("EARN 100", shows[1]);
-			Assert.Equal(new[] { 100, 3 }, new[] { s.GetInt("PurchasedCrystals"), s.GetInt("RecommendedOnWall") });
+			Assert.Equal(new[] { 200, 3 }, new[] { s.GetInt("PurchasedCrystals"), s.GetInt("RecommendedOnWall") });
 		}
 	}
 
@@ -120,6 +129,7 @@ public class AdsSocialTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("ADS_SERVICE", null);
 		Environment.SetEnvironmentVariable("AUTH_SERVICE", null);
+		Environment.SetEnvironmentVariable("FACEBOOK_SERVICE", null);
 		Environment.SetEnvironmentVariable("TWITTER_SERVICE", null);
 	}
 
@@ -139,7 +149,8 @@ public class AdsSocialTests : IDisposable
 
 	/// <summary>
 	/// An HTTP server on 127.0.0.1 for one test: answers each path and query through answer (given
-	/// its own address; null: 404), records them, and stops by itself after a minute.
+	/// its own address; null: 404), records them (with the body sent, if any), and stops by itself
+	/// after a minute.
 	/// </summary>
 	private sealed class LocalServer : IDisposable
 	{
@@ -165,8 +176,9 @@ public class AdsSocialTests : IDisposable
 					{
 						var context = await _listener.GetContextAsync();
 						var path = context.Request.Url.PathAndQuery;
+						var sent = new StreamReader(context.Request.InputStream).ReadToEnd();
 						lock (_requests)
-							_requests.Add(path);
+							_requests.Add(sent.Length == 0 ? path : path + " " + sent);
 						var body = answer(Url, path);
 						if (body == null)
 							context.Response.StatusCode = 404;
