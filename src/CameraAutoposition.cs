@@ -30,9 +30,9 @@ public class CameraAutoposition : MonoBehaviour
         // degrees gives 2.5 / tan 30 ≈ 4.33.
         float zbyY = distY / 2 / Mathf.Tan(this.camera.fieldOfView / 2 * Mathf.Deg2Rad);
 
-        // Horizontal fit approximates the horizontal angle as the vertical angle times the aspect
-        // ratio.
-        float zbyX = distX / 2 / Mathf.Tan(this.camera.fieldOfView * this.camera.aspect / 2 * Mathf.Deg2Rad);
+        // Horizontal fit: the half-width of the view at distance 1 is the vertical one times the
+        // aspect ratio.
+        float zbyX = distX / 2 / (Mathf.Tan(this.camera.fieldOfView / 2 * Mathf.Deg2Rad) * this.camera.aspect);
 
         // The larger distance is used so both axes fit, measured back from the nearest block face.
         float newZ = -Mathf.Max(zbyX, zbyY) + minZ;

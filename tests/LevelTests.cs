@@ -184,6 +184,23 @@ public class LevelTests
 		});
 	}
 
+	/// <summary>
+	/// On a phone held upright the width decides: the tower's front spans the middle 80% of the
+	/// view.
+	/// </summary>
+	[Fact]
+	public void TheCameraFitsTheTowerWidthOnAnUprightPhone()
+	{
+		using var s = Level5();
+		var player = new Player(s.PrefsPath, RuntimePlatform.Android, _ => { }, 480, 800);
+		foreach (var command in Start)
+			player.Command(command);
+		var bounds = Block.GetBlocks().Select(b => b.GetComponentInChildren<Renderer>().bounds).ToArray();
+		var front = bounds.Min(b => b.min.z);
+		Assert.Equal(0.1, Camera.main.WorldToViewportPoint(new Vector3(bounds.Min(b => b.min.x), 3, front)).x, 0.005);
+		Assert.Equal(0.9, Camera.main.WorldToViewportPoint(new Vector3(bounds.Max(b => b.max.x), 3, front)).x, 0.005);
+	}
+
 	[Fact]
 	public void TapOnEmptySpaceShowsTheTouchEffectUntilReleased()
 	{
