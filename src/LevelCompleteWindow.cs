@@ -143,10 +143,11 @@ public class LevelCompleteWindow : MonoBehaviour
         // Waits for the 1 s slide-in so the awards start once the window is in place.
         yield return new WaitForSeconds(1f);
 
+        // Read before AnimateCrystals, whose first step already lowers _crystalsDelta.
+        var isFullPerfect = Common.IsComplexLevelPack ? _crystalsDelta == 6 : _crystalsDelta == 3;
         if (_crystalsDelta > 0 || _completionQuality > 0)
             StartCoroutine(AnimateCrystals());
 
-        var isFullPerfect = Common.IsComplexLevelPack ? _crystalsDelta == 6 : _crystalsDelta == 3;
         if (isFullPerfect)
         {
             Audio.Instance.PlayAudioClip(PerfectVoice, new Vector3());

@@ -95,6 +95,32 @@ public class LevelWindowsTests
 		});
 	}
 
+	/// <summary>
+	/// A first completion without a fall earns the pack's full three crystals: the perfect voice
+	/// plays. Green1 is tapped until it breaks or turns red (kept).
+	/// </summary>
+	[Fact]
+	public void AFirstPerfectCompletionPlaysThePerfectVoice()
+	{
+		using var s = Level(5);
+		InLevel(s, (player, lines) =>
+		{
+			for (var i = 1; i <= 8; i++)
+				player.Command("click Blue" + i);
+			player.Command("click Green1");
+			if (GameObject.Find("Green1").tag == "BlueFigure")
+				player.Command("click Green1");
+			var heard = false; // a one-shot sound lasts as long as its clip
+			for (var i = 0; i < 80 && !heard; i++)
+			{
+				player.Command("wait 0.1");
+				heard = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Any(a => a.clip != null && a.clip.name == "PerfectVoice");
+			}
+			Assert.Contains("Flurry: Level_Completed {Level=5, CrystalsEarned=3,", string.Join("\n", lines));
+			Assert.True(heard);
+		});
+	}
+
 	[Fact]
 	public void RestartReloadsTheLevelWithTheStatsOfItsStart()
 	{
