@@ -578,9 +578,8 @@ public static class Common
 			value *= 2;
 		}
 		CurrentLevelScore += value;
-		// GlobalScore is reported as the total. The cached value does not include the
-		// CurrentLevelScore that was just added, unless it is rebuilt.
-		DoScoreChanged(value, GlobalScore);
+		// The total is the saved score plus this level's score, as the HUD shows it.
+		DoScoreChanged(value, GlobalScore + CurrentLevelScore);
 	}
 
 	public static void AddLives(int value)
