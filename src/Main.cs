@@ -401,7 +401,7 @@ public class Main : MonoBehaviour
 
     private void Update()
     {
-        if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+        if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
         {
             LoadMainMenu();
         }
@@ -1302,9 +1302,8 @@ public class Main : MonoBehaviour
 
     private static void DoFreeze(bool on)
     {
-        // Outside Play the freeze state is left unchanged, including the switch-off at the end of
-        // the timer.
-        if (Common.GamePhase != GamePhase.Play)
+        // Outside Play no freeze starts; the switch-off at the end of the timer always runs.
+        if (on && Common.GamePhase != GamePhase.Play)
         {
             return;
         }
@@ -1924,8 +1923,8 @@ public class Main : MonoBehaviour
         if (newBlueCount > blueCount)
         {
             // Destroyed blocks stay in the array as null, so this Where and the red Where below
-            // would dereference them. Only the count at 1799 filters out nulls.
-            List<Block> blues = blocks.Where(b => b.tag == "BlueFigure").ToList();
+            // skip them.
+            List<Block> blues = blocks.Where(b => b != null && b.tag == "BlueFigure").ToList();
             do
             {
                 Block randomBlock = blues[Random.Range(0, blues.Count)];
@@ -1937,7 +1936,7 @@ public class Main : MonoBehaviour
         }
         else if (newBlueCount < blueCount)
         {
-            List<Block> reds = blocks.Where(b => b.tag == "RedFigure").ToList();
+            List<Block> reds = blocks.Where(b => b != null && b.tag == "RedFigure").ToList();
             do
             {
                 Block randomBlock = reds[Random.Range(0, reds.Count)];
