@@ -175,7 +175,7 @@ public class Bonus : MonoBehaviour
             // stays true.
             transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(transform.localPosition.x, 10, transform.localPosition.z), Time.smoothDeltaTime*0.25f);
 
-            Vector3 rotate = new Vector3 (0, transform.rotation.y + 135f * Time.deltaTime, 0);
+            Vector3 rotate = new Vector3 (0, 135f * Time.deltaTime, 0);
             
             // Apply the rotation to the object's transform component.
             transform.Rotate(rotate);

@@ -19,6 +19,7 @@ public class BonusTrail : MonoBehaviour
 
     private Bonus _bonus;
     private bool _followMode;
+    private int _shows;
 
     /// <summary>
     /// Starts at the block position and trails the bonus that has just launched.
@@ -71,9 +72,11 @@ public class BonusTrail : MonoBehaviour
         _followMode = false;
 
         // After one second the tween is stopped and the trail locks onto the bonus directly, since
-        // the chase lags a moving target.
+        // the chase lags a moving target. Only the latest Show's callback does this.
+        var show = ++_shows;
         CommonObject.DelayedStart(() =>
             {
+                if (show != _shows) return;
                 iTween.Stop(gameObject);
                 _followMode = true;
             }, 1.0f);

@@ -125,8 +125,8 @@ public class HUDUI : MonoBehaviour
             LevelNumberLabel.GetComponent<TweenScale>().from = new Vector3(50, 50, 1);
             LevelNumberLabel.GetComponent<TweenScale>().to = new Vector3(75, 75, 1);
         }
-        // AdditionalTowerName is static and is never cleared here, so a value from an earlier
-        // level remains.
+        // AdditionalTowerName is static; Main.Awake clears it on every level load, before this
+        // Start, so only this level's solved quiz sets it.
         LevelNumberLabel.text = string.Format("Level: {0}-{1}" + AdditionalTowerName, (int) Common.CurrentLevelPack + 1, Common.CurrentLevel);        
     }
     
@@ -409,9 +409,8 @@ public class HUDUI : MonoBehaviour
 
     public void LiftBottomHUD(int to)
     {
-        // A running tween on the score label is the guard against a double lift, although the
-        // tweens that follow move its anchor, not its transform.
-        if (HOTween.IsTweening(ScoreLabel.transform)) return;
+        // A running lift of the multi-click label is the guard against a double lift.
+        if (HOTween.IsTweening(MulticlickLabel.transform)) return;
         HOTween.To(MulticlickLabel.transform, 0.7f, new TweenParms().Prop("localPosition", MulticlickLabel.transform.localPosition + new Vector3(0, to, 0)).UpdateType(UpdateType.TimeScaleIndependentUpdate).Delay(1.5f));
         var scoreLabelAnchor = ScoreLabel.GetComponent<UIAnchor>();
         // The pixel lift is turned into a fraction of screen height because UIAnchor offsets are
