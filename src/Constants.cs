@@ -297,7 +297,7 @@ public class Constants
 
         public const string Store1Buy = "Store1_Buy";
 
-        public const string Store2Purchase = "Store1_Purchase";
+        public const string Store2Purchase = "Store2_Purchase";
 
         public enum ReferrerValues
         {
