@@ -40,8 +40,9 @@ public class FPS : MonoBehaviour
 		_startTime = Time.time;
 		Enabled = true;
 		// The readout is shown only in debug builds, but the measurement and the events still run
-		// in release.
-		guiText.enabled = Debug.isDebugBuild;
+		// in release. Without a GUIText, Start disables the script.
+		if (guiText)
+			guiText.enabled = Debug.isDebugBuild;
 	}
 
 	private void Start()
@@ -69,11 +70,11 @@ public class FPS : MonoBehaviour
 			_fps = _accum / _frames;
 			var format = string.Format("{0:F2} FPS", _fps);
 			guiText.text = format;
-			// Any rate under 30 is yellow, so the red branch for under 10 is never taken.
+			// Under 10 is red, under 30 yellow, otherwise green.
 			if (_fps < 30)
-				guiText.material.color = Color.yellow;
+				guiText.material.color = _fps < 10 ? Color.red : Color.yellow;
 			else
-				guiText.material.color = _fps < 10 ? Color.red : Color.green;
+				guiText.material.color = Color.green;
 
 			_timeleft = UpdateInterval;
 			_accum = 0.0f;
