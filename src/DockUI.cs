@@ -51,9 +51,8 @@ public class DockUI : MonoBehaviour
     public IEnumerator Locate(bool forceLocate = true)
     {
         yield return new WaitForEndOfFrame();
-        // Yielding here does not end the coroutine, so an already located widget is still
-        // repositioned.
-        if (!forceLocate && Located) yield return false;
+        // An unforced locate stops here when the widget was already located (e.g. via the chain).
+        if (!forceLocate && Located) yield break;
         var parentDockUI = ParentSpriteUI.GetComponent<DockUI>();
         if (parentDockUI != null && !parentDockUI.Located)
         {
