@@ -116,6 +116,7 @@ public class MessageBox : MonoBehaviour
     private Vector2 _initialSize;
     private int _enlargedBackground = 20;
     private float _scaleMultiplier = 1.2f;
+    private Vector3 _restingScale;
 
     #endregion
 
@@ -214,12 +215,13 @@ public class MessageBox : MonoBehaviour
 
         if (tweenScale)
         {
-            // Starts at half scale and overshoots back to the current scale, so the current scale
-            // must be the resting one.
-            var a = transform.localScale;
-            transform.localScale = a*0.5f;
+            // Starts at half scale and overshoots back to the resting scale: the current one, unless
+            // the scale tween of an earlier Show is still running (it is killed, its target kept).
+            if (HOTween.Kill(transform) == 0)
+                _restingScale = transform.localScale;
+            transform.localScale = _restingScale*0.5f;
             HOTween.To(transform, 0.5f,
-                       new TweenParms().Prop("localScale", a).UpdateType(UpdateType.TimeScaleIndependentUpdate).Ease(
+                       new TweenParms().Prop("localScale", _restingScale).UpdateType(UpdateType.TimeScaleIndependentUpdate).Ease(
                            EaseType.EaseOutBack));
         }
     }
