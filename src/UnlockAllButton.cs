@@ -68,8 +68,10 @@ public class UnlockAllButton : MonoBehaviour
 
         _isShown = false;
 
-        // The button is disabled before the slide-out, so it can't be clicked while leaving.
+        // The button is disabled before the slide-out, so it can't be clicked while leaving; a
+        // slide-in still running is killed so it neither fights the slide-out nor re-enables it.
         Button.Enabled = false;
+        HOTween.Kill(transform);
 
         if (instant)
         {
