@@ -307,6 +307,9 @@ public class SelectLevelPack : MonoBehaviour
 		_dialogBox.Title = string.Empty;
 
 		_dialogBox.Show("Yes", "No");
+		// Dropped first, so a press while the dialog is already open does not add them twice.
+		_dialogBox.LeftButtonClicked -= GoToStoreYesButtonClicked;
+		_dialogBox.RightButtonClicked -= GoToStoreNoButtonClicked;
 		_dialogBox.LeftButtonClicked += GoToStoreYesButtonClicked;
 		_dialogBox.RightButtonClicked += GoToStoreNoButtonClicked;
 	}
@@ -441,14 +444,18 @@ public class SelectLevelPack : MonoBehaviour
 	private void OnUnlockLevelDlgBoxOnLeftButtonClicked()
 	{
 		// The balance is checked again because crystals may have changed since the dialog opened.
-		// Coins are removed and the pack marked available before the flip starts.
+		// Coins are removed and the pack marked available before the flip starts; the screen stays
+		// modal through the flip until the next scene loads.
 		if (Common.Crystals >= _unlockLevelPackAmount)
 		{
 			Common.RemoveCrystals(_unlockLevelPackAmount);
 			Common.SetLevelPackAvailable(Common.CurrentLevelPack);
 			StartCoroutine(LoadLevelPack(_currentLevelCube));
 		}
-		else Main.LoadStore(Constants.Flurry.ReferrerValues.CantWait, "com.briritec.crystaltower.unlockall");
-		ModalWindow(false);
+		else
+		{
+			Main.LoadStore(Constants.Flurry.ReferrerValues.CantWait, "com.briritec.crystaltower.unlockall");
+			ModalWindow(false);
+		}
 	}
 }
