@@ -35,9 +35,10 @@ public class ColliderButton : VisualButton
 
         var ray = Camera.main.ScreenPointToRay(position);
         var hits = Physics.RaycastAll(ray, Camera.mainCamera.farClipPlane);
+        // RaycastAll gives no ordering guarantee, so the hits are sorted nearest first.
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
-        // The first hit carrying a VisualButton decides: another button found first blocks this
-        // one. RaycastAll gives no ordering guarantee.
+        // The first hit carrying a VisualButton decides: a button in front blocks this one.
         foreach (var hit in hits)
         {
             if (hit.collider.GetComponent<VisualButton>())

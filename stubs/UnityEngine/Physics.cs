@@ -10,6 +10,7 @@ namespace UnityEngine
         internal float m_distance;
 
         public Collider collider { get { return m_collider; } }
+        public float distance { get { return m_distance; } }
     }
 
     public static class Physics
