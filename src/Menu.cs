@@ -49,6 +49,7 @@ public class Menu : MonoBehaviour
     private bool _isModalWindow;
     private List<VisualButton> _visualButtons;
     private float _fullVersionXCoord;
+    private int _modalCount;
     private GameCenterBox _gameCenterBox;
     private MessageBox _loading;
 
@@ -273,10 +274,11 @@ public class Menu : MonoBehaviour
     /// <returns></returns>
     private IEnumerator StartAnimation()
     {
-        // Buttons that bob later. The exit button is left out, so it slides in but never bobs.
+        // Buttons that bob later. The exit button is left out, so it slides in but never bobs. Once
+        // the leave animation has started (a tap during the first second), no tween starts here.
         var objects = new List<GameObject>();
         //Buttons
-        if (_newGameButton != null)
+        if (_newGameButton != null && !_animating)
         {
             objects.Add(_newGameButton);
             //tween and position
@@ -285,48 +287,48 @@ public class Menu : MonoBehaviour
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_continueButton != null)
+        if (_continueButton != null && !_animating)
         {
             objects.Add(_continueButton);
             iTween.MoveTo(_continueButton, iTween.Hash("position", new Vector3(2.111f, _continueButton.transform.position.y, _continueButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_storeButton != null)
+        if (_storeButton != null && !_animating)
         {
             objects.Add(_storeButton);
             iTween.MoveTo(_storeButton, iTween.Hash("position", new Vector3(2.111f, _storeButton.transform.position.y, _storeButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_optionsButton != null)
+        if (_optionsButton != null && !_animating)
         {
             objects.Add(_optionsButton);
             iTween.MoveTo(_optionsButton, iTween.Hash("position", new Vector3(2.111f, _optionsButton.transform.position.y, _optionsButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_helpButton != null)
+        if (_helpButton != null && !_animating)
         {
             objects.Add(_helpButton);
             iTween.MoveTo(_helpButton, iTween.Hash("position", new Vector3(2.111f, _helpButton.transform.position.y, _helpButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_moreButton != null)
+        if (_moreButton != null && !_animating)
         {
             objects.Add(_moreButton);
             iTween.MoveTo(_moreButton, iTween.Hash("position", new Vector3(2.111f, _moreButton.transform.position.y, _moreButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_exitButton != null)
+        if (_exitButton != null && !_animating)
         {
             iTween.MoveTo(_exitButton, iTween.Hash("position", new Vector3(_exitCoord.x, _exitButton.transform.position.y, _exitButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_fullVersionButton != null)
+        if (_fullVersionButton != null && !_animating)
         {
             objects.Add(_fullVersionButton);
             iTween.MoveTo(_fullVersionButton, iTween.Hash("position", new Vector3(_fullVersionXCoord, _fullVersionButton.transform.position.y, _fullVersionButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
@@ -336,7 +338,7 @@ public class Menu : MonoBehaviour
         // Each button is lifted 0.1 over 1 s, one after another.
         foreach (var o in objects)
         {
-            iTween.MoveBy(o, new Vector3(0, 0.1f, 0), 1);
+            if (!_animating) iTween.MoveBy(o, new Vector3(0, 0.1f, 0), 1);
             yield return new WaitForSeconds(0.1f);
         }
 
@@ -381,9 +383,10 @@ public class Menu : MonoBehaviour
         }
 
         Ray ray = camera.ScreenPointToRay(position);
-        // Hits are handled in array order. Cases that return stop at the first match. Cases that
+        // Hits are handled nearest first. Cases that return stop at the first match. Cases that
         // break let later hits in the same ray act as well.
         var hits = new List<RaycastHit>(Physics.RaycastAll(ray.origin, ray.direction, camera.far));
+        hits.Sort((a, b) => a.distance.CompareTo(b.distance));
         if (hits.Count < 1)
             return;
 
@@ -647,13 +650,14 @@ public class Menu : MonoBehaviour
 
     /// <summary>
     /// Disabling happens at once. Re-enabling waits 0.3 s, so the tap that closed a dialog does not
-    /// also hit a menu button.
+    /// also hit a menu button; it is dropped if a dialog opens again meanwhile.
     /// </summary>
     private void ModalWindow(bool state)
     {
         if (state)
         {
             _isModalWindow = true;
+            _modalCount++;
             foreach (var button in _visualButtons)
             {
                 button.Enabled = false;
@@ -661,8 +665,11 @@ public class Menu : MonoBehaviour
         }
         else
         {
+            var modalCount = _modalCount;
             this.DelayedStart(() =>
             {
+                // A dialog opened again during the delay keeps the menu disabled.
+                if (modalCount != _modalCount) return;
                 _isModalWindow = false;
                 foreach (var button in _visualButtons)
                 {
