@@ -189,7 +189,8 @@ public class AdsManager : MonoBehaviour
                                 let weights = s.SelectNodes("weight")
                                 let inits = s.SelectNodes("init")
                                 select
-                                weights != null && inits != null && codes != null
+                                codes.Count > 0 && weights.Count > 0 && inits.Count > 0 &&
+                                Enum.GetNames(typeof(BannerNetwork)).Contains(codes[0].InnerXml, StringComparer.OrdinalIgnoreCase)
                                 ? new AdsInfo
                                 {
                                     BannerNetwork =
@@ -223,7 +224,7 @@ public class AdsManager : MonoBehaviour
 
         foreach (var adsInfo in _briritecAdsResponse.AdsInfos)
         {
-            if (string.IsNullOrEmpty(adsInfo.Init))
+            if (adsInfo == null || string.IsNullOrEmpty(adsInfo.Init))
                 continue;
 
             if (!IsAvailable)

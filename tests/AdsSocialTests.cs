@@ -22,7 +22,9 @@ public class AdsSocialTests : IDisposable
 	public void AndroidBannerComesFromTheAdListShowsInTheLevelLiftsTheHudAndHides()
 	{
 		using (var s = new Session())
-		using (var server = new LocalServer(Ads))
+		// Ahead of the banner's service the list names a network the game does not know and one without weight and init.
+		using (var server = new LocalServer((url, path) => path.StartsWith("/ads?") ? Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(Ads(url, path)).Replace("</ip>",
+			"</ip><service><code>Other</code><weight>1</weight><init>x</init></service><service><code>MyDas</code></service>")) : Ads(url, path)))
 		{
 			s.Set("NextLevel", 5).Set("ShowTutorial", 0).Set("ShowBonusTutorial", 0);
 			var player = Start(s, RuntimePlatform.Android, "ADS_SERVICE", server.Url + "ads?id={0}");
