@@ -176,14 +176,21 @@ public class AdsManager : MonoBehaviour
         if (!string.IsNullOrEmpty(request.text))
         {
             var doc = new XmlDocument();
-            doc.LoadXml(request.text);
+            try
+            {
+                doc.LoadXml(request.text);
+            }
+            catch (XmlException)
+            {
+                // Not an ad list (an error page): the document stays empty and no ads are available.
+            }
 
             var ip = doc.GetElementsByTagName("ip");
             if (ip.Count == 1)
             {
                 _briritecAdsResponse = new BriritecAdsResponse
                 {
-                    IP = ip[0].Value,
+                    IP = ip[0].InnerText,
                     AdsInfos = (from XmlNode s in doc.GetElementsByTagName("service")
                                 let codes = s.SelectNodes("code")
                                 let weights = s.SelectNodes("weight")
