@@ -52,7 +52,7 @@ public class StoreWindow : MonoBehaviour
 	private string _noInternetLabelDefaultText;
 	private Purchase _processedPurchase;
 	private PurchaseService.PurchaseItem _purchaseItem;
-	private List<Purchase> _purchases;
+	private List<Purchase> _purchases = new List<Purchase>();
 	private List<VisualButton> _visualButtons;
 	private Vector3 _life1Position;
 	private Vector3 _freeze1Position;
@@ -769,14 +769,14 @@ public class StoreWindow : MonoBehaviour
 				{
 					StoreHUD.Instance.Back -= OnHUDOnBack;
 					StoreHUD.Instance.Back += GoToGamePurchases;
-					GetCrystalsButton.gameObject.SetActiveRecursively(false);
+					if (GetCrystalsButton) GetCrystalsButton.gameObject.SetActiveRecursively(false);
 					_currentX = CameraXStep;
 				}
 				else
 				{
 					StoreHUD.Instance.Back -= GoToGamePurchases;
 					StoreHUD.Instance.Back += OnHUDOnBack;
-					GetCrystalsButton.gameObject.SetActiveRecursively(true);
+					if (GetCrystalsButton) GetCrystalsButton.gameObject.SetActiveRecursively(true);
 					_currentX = 0f;
 				}
 				SetCameraMinYPosition();
