@@ -117,6 +117,7 @@ public class StoreWindow : MonoBehaviour
 		Fade = false;
 		SetVisualButtonState(true);
 		_dialogBox.RightButtonClicked -= BuyMoreCrystalsDlgBoxOnNoClicked;
+		_dialogBox.LeftButtonClicked -= BuyMoreCrystalsDlgBoxOnYesClicked;
 	}
 
 	private void BuyMoreCrystalsDlgBoxOnYesClicked()
@@ -125,6 +126,7 @@ public class StoreWindow : MonoBehaviour
 		SetVisualButtonState(true);
 		GoToRealPurchases(_crystals200Position);
 		_dialogBox.LeftButtonClicked -= BuyMoreCrystalsDlgBoxOnYesClicked;
+		_dialogBox.RightButtonClicked -= BuyMoreCrystalsDlgBoxOnNoClicked;
 	}
 
 	private void GoToRealPurchases(Vector3 position = new Vector3())
