@@ -176,20 +176,28 @@ public class AdsManager : MonoBehaviour
         if (!string.IsNullOrEmpty(request.text))
         {
             var doc = new XmlDocument();
-            doc.LoadXml(request.text);
+            try
+            {
+                doc.LoadXml(request.text);
+            }
+            catch (XmlException)
+            {
+                // Not an ad list (an error page): the document stays empty and no ads are available.
+            }
 
             var ip = doc.GetElementsByTagName("ip");
             if (ip.Count == 1)
             {
                 _briritecAdsResponse = new BriritecAdsResponse
                 {
-                    IP = ip[0].Value,
+                    IP = ip[0].InnerText,
                     AdsInfos = (from XmlNode s in doc.GetElementsByTagName("service")
                                 let codes = s.SelectNodes("code")
                                 let weights = s.SelectNodes("weight")
                                 let inits = s.SelectNodes("init")
                                 select
-                                weights != null && inits != null && codes != null
+                                codes.Count > 0 && weights.Count > 0 && inits.Count > 0 &&
+                                Enum.GetNames(typeof(BannerNetwork)).Contains(codes[0].InnerXml, StringComparer.OrdinalIgnoreCase)
                                 ? new AdsInfo
                                 {
                                     BannerNetwork =
@@ -223,7 +231,7 @@ public class AdsManager : MonoBehaviour
 
         foreach (var adsInfo in _briritecAdsResponse.AdsInfos)
         {
-            if (string.IsNullOrEmpty(adsInfo.Init))
+            if (adsInfo == null || string.IsNullOrEmpty(adsInfo.Init))
                 continue;
 
             if (!IsAvailable)
