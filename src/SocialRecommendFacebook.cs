@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class SocialRecommendFacebook : SocialRecommendBase
 {
-    private const string RedirectUriFormat = "http://tokens.example/Token.aspx?referrer={0}&guid={1}&redirectUri={2}";
+    private const string RedirectUriFormat = "https://tokens.example/Token.aspx?referrer={0}&guid={1}&redirectUri={2}";
 
     public static string GraphUrl = "https://graph.facebook.com";
 
