@@ -121,8 +121,7 @@ public class SocialRecommendFacebook : SocialRecommendBase
         if (!string.IsNullOrEmpty(request.error))
 		{
             Debug.LogError(string.Format("GetUserProperty: {0}", request.error));
-            if (request.error.Contains("400"))
-                OnSetTokenKeyFinished(false);
+            OnSetTokenKeyFinished(false);
             
             yield break;
 		}	
