@@ -145,7 +145,7 @@ public class RecommendViaSocial : MonoBehaviour
                 (s, e) => DoFinish(false);
             authorizationRefusedMessage.Show("You have refused Authorization");
         }
-        else
+        else if (!string.IsNullOrEmpty(tokenKey))
         {
             StartCoroutine(_social.SetTokenKey(tokenKey));
         }
