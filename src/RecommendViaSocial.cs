@@ -215,8 +215,8 @@ public class RecommendViaSocial : MonoBehaviour
             break;
             case SocialPostWindow.Results.Post:
             {
-                // Checks for URLDefault, not URL, so a message with only a custom URL is rejected.
-                StartCoroutine(result.Message.Contains(URLDefault)
+                // The message must carry the game link (URL, the default one when none is set).
+                StartCoroutine(result.Message.Contains(URL)
                     ? _social.Post(result.Message, PostHandler)
                     : ShowWrongURLMessage());
             }
