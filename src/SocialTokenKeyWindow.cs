@@ -112,7 +112,7 @@ public class SocialTokenKeyWindow : UIPageBase
                        _yesText,
                        leftStyle))
         {
-            Close(new TokenKeyResult { Key = _key });
+            Close(new TokenKeyResult { Key = _key == DefaultText ? string.Empty : _key });
         }
 
         var rightStyle = new GUIStyle(GUI.skin.button)
