@@ -27,7 +27,7 @@ public class SocialRecommendTwitter : SocialRecommendBase
     private readonly string _consumerKey = "YOUR_TWITTER_CONSUMER_KEY";
     private readonly string _consumerSecret = "YOUR_TWITTER_CONSUMER_SECRET";
     private static string _callbackUrlFormat = "https://tokens.example/Token.aspx?referrer={0}&guid={1}&redirectUri={2}";
-    private static string _callbackUrl;
+    private readonly string _callbackUrl;
 
 	private Twitter.RequestTokenResponse _mRequestTokenResponse;
 	private Twitter.AccessTokenResponse _mAccessTokenResponse;
