@@ -7,12 +7,14 @@ public static partial class Scenes
 	/// <summary>
 	/// RecommendViaSocial with SocialRecommendManager, and the UIPage holding the IMGUI pages the
 	/// flow opens (each waits disabled until its Show). AUTH_SERVICE (when set) replaces the
-	/// manager's token service address, FACEBOOK_SERVICE the Facebook graph address.
+	/// manager's token service address, FACEBOOK_SERVICE the Facebook graph address, GAME_URL the
+	/// game link the post carries.
 	/// </summary>
 	public static void BuildSocial()
 	{
 		var social = Make("RecommendViaSocial", null, typeof(RecommendViaSocial), typeof(SocialRecommendManager));
 		social.GetComponent<RecommendViaSocial>().ChangeAccountTexture = Texture("ChangeAccount");
+		social.GetComponent<RecommendViaSocial>().URL = Environment.GetEnvironmentVariable("GAME_URL");
 		var manager = social.GetComponent<SocialRecommendManager>();
 		manager.FacebookSettings = new SocialRecommendManager.FacebookSetting();
 		manager.TwitterSettings = new SocialRecommendManager.TwitterSetting();

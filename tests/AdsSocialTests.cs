@@ -51,18 +51,22 @@ public class AdsSocialTests : IDisposable
 
 	/// <summary>
 	/// The store's earn-crystal item, a swipe away on the real-money side, opens the network
-	/// chooser. Facebook, with the token service saying no, ends in the game's refusal and the
-	/// store answers again; asked again, the token service hands a token, the graph (a local
-	/// server) names the player, the post goes to its feed and pays 100 crystals. Twitter, signed
-	/// in through the same server, pays 100 more, and with that the third network the item is gone.
+	/// chooser. Facebook's sign-in page sends the token back over https; closing the
+	/// "Authorization..." box ends the sign-in, and with the token service saying no, it ends in
+	/// the game's refusal and the store answers again; asked again, the token service hands a
+	/// token, the graph (a local server) first fails to name the player (a retry is offered), then
+	/// names her, the post goes to its feed and pays 100 crystals. Twitter, signed in through the
+	/// same server, posts the game link set for the game, pays 100 more, and with that the third
+	/// network the item is gone.
 	/// </summary>
 	[Fact]
 	public void EarnCrystalItemRecommendsTheGameAndPaysOnceAPostGoesThrough()
 	{
 		var facebookTokens = 0;
+		var names = 0;
 		using (var s = new Session())
-		using (var server = new LocalServer((url, path) => Encoding.UTF8.GetBytes(
-			path.StartsWith("/token?social=Facebook") ? (facebookTokens++ == 0 ? "failed" : "fb1") :
+		using (var server = new LocalServer((url, path) => path == "/me?access_token=fb1" && names++ == 0 ? null : Encoding.UTF8.GetBytes(
+			path.StartsWith("/token?social=Facebook") ? new[] { "", "failed", "fb1" }[Math.Min(facebookTokens++, 2)] :
 			path == "/me?access_token=fb1" ? "{\"name\": \"Ann\"}" :
 			path.StartsWith("/token?social=Twitter") ? "1234" :
 			path == "/oauth/request_token" ? "oauth_token=rt&oauth_token_secret=rs" :
@@ -72,21 +76,26 @@ public class AdsSocialTests : IDisposable
 			Environment.SetEnvironmentVariable("FACEBOOK_SERVICE", server.Url.TrimEnd('/'));
 			Environment.SetEnvironmentVariable("TWITTER_SERVICE", server.Url);
 			var item = new[] { "wait 2", "click MenuStore", "wait 3", "drag Camera -600 0", "wait 2", "click BuyButton 7", "wait 1" };
-			s.Run(item.Concat(new[] { "show", "tap 413 423", "wait 6", "show", "tap 512 644", "wait 2", "click BuyButton 7", "wait 1", "show",
-				"tap 413 423", "wait 7", "show", "tap 306 93", "wait 2", "show" }).ToArray());
+			var cancelled = new[] { "tap 413 423", "wait 2", "tap 512 644", "wait 5", "click BuyButton 7", "wait 1" };
+			s.Run(item.Concat(cancelled).Concat(new[] { "show", "tap 413 423", "wait 6", "show", "tap 512 644", "wait 2", "click BuyButton 7", "wait 1", "show",
+				"tap 413 423", "wait 7", "show", "tap 367 344", "wait 7", "show", "tap 306 93", "wait 2", "show" }).ToArray());
 			var shows = s.Shows("Store");
+			Assert.Contains("&redirect_uri=https%3a%2f%2ftokens.example%2f", s.Output);
+			Assert.DoesNotContain("/me?", server.Requests);
 			Assert.Contains("GUI button FacebookLogo (tap 413 423)", shows[0]);
 			Assert.Contains("GUI label You have refused Authorization (tap 512 644)", shows[1]);
 			Assert.Contains("GUI button TwitterLogo (tap 608 423)", shows[2]);
-			Assert.Contains("GUI label Logged as Ann", shows[3]);
-			Assert.Contains("GUI button Post (tap 306 93)", shows[3]);
+			Assert.Contains("GUI label Authorization failed", shows[3]);
+			Assert.Contains("GUI label Logged as Ann", shows[4]);
+			Assert.Contains("GUI button Post (tap 306 93)", shows[4]);
 			Assert.Contains(server.Requests, r => r.StartsWith("/me/feed access_token=fb1&message=Hey"));
-			Assert.Contains("CrystalsLabel: 100", shows[4]);
+			Assert.Contains("CrystalsLabel: 100", shows[5]);
 			Assert.Equal(new[] { 100, 1 }, new[] { s.GetInt("PurchasedCrystals"), s.GetInt("RecommendedOnWall") });
 
+			Environment.SetEnvironmentVariable("GAME_URL", "https://game.example/tower");
 			s.Run(item.Concat(new[] { "tap 512 423", "wait 7", "show", "tap 306 93", "wait 2", "show" }).ToArray());
 			shows = s.Shows("Store");
-			Assert.Contains("GUI text Hey, check this amazing game " + RecommendViaSocial.URLDefault, shows[0]);
+			Assert.Contains("GUI text Hey, check this amazing game https://game.example/tower", shows[0]);
 			Assert.Contains(server.Requests, r => r.StartsWith("/1.1/statuses/update.json?status=Hey"));
 			Assert.Contains("CrystalsLabel: 200", shows[1]);
 			Assert.DoesNotContain("EARN 100", shows[1]);
@@ -131,6 +140,7 @@ public class AdsSocialTests : IDisposable
 		Environment.SetEnvironmentVariable("AUTH_SERVICE", null);
 		Environment.SetEnvironmentVariable("FACEBOOK_SERVICE", null);
 		Environment.SetEnvironmentVariable("TWITTER_SERVICE", null);
+		Environment.SetEnvironmentVariable("GAME_URL", null);
 	}
 
 	/// <summary>
