@@ -145,7 +145,7 @@ public class RecommendViaSocial : MonoBehaviour
                 (s, e) => DoFinish(false);
             authorizationRefusedMessage.Show("You have refused Authorization");
         }
-        else
+        else if (!string.IsNullOrEmpty(tokenKey))
         {
             StartCoroutine(_social.SetTokenKey(tokenKey));
         }
@@ -215,8 +215,8 @@ public class RecommendViaSocial : MonoBehaviour
             break;
             case SocialPostWindow.Results.Post:
             {
-                // Checks for URLDefault, not URL, so a message with only a custom URL is rejected.
-                StartCoroutine(result.Message.Contains(URLDefault)
+                // The message must carry the game link (URL, the default one when none is set).
+                StartCoroutine(result.Message.Contains(URL)
                     ? _social.Post(result.Message, PostHandler)
                     : ShowWrongURLMessage());
             }
