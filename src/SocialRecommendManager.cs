@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class SocialRecommendManager : MonoBehaviour
 {
-    private const string DefaultBriritecAuthorizationService = "http://tokens.example/Token.aspx";
+    private const string DefaultBriritecAuthorizationService = "https://tokens.example/Token.aspx";
     private const string DefaultApplicationUrl = "crystaltower://";
 
     public FacebookSetting FacebookSettings;
