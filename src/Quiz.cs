@@ -290,10 +290,11 @@ public class Quiz : MonoBehaviour
             _answers = new string[3];
 
             // Three distinct slots from 0 to 2. Each slot is derived from the previous one, so the
-            // real name lands in a random position.
+            // real name lands in a random position. The first call cleans the shared history, so
+            // values left from an earlier quiz cannot use up the three slots.
             var positions = new[]{ UnityEngine.Random.Range(0, 3), 0,0};
 
-            positions[1] = MonoBehaviourExtensions.GetNextRandom(positions[0], 0, 3, false);
+            positions[1] = MonoBehaviourExtensions.GetNextRandom(positions[0], 0, 3, true);
             positions[2] = MonoBehaviourExtensions.GetNextRandom(positions[1], 0, 3, false);
 
             _answers[positions[0]] = TowerName;
