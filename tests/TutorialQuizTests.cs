@@ -156,7 +156,8 @@ public class TutorialQuizTests
 		});
 		InLevel(s, (player, output) =>
 		{
-			Do(player, "click Blue1", "click Button1", "wait 1");
+			new GameObject("Quiz").AddComponent<Quiz>(); // a second quiz destroys itself and leaves the first one in charge
+			Do(player, "wait 1", "click Blue1", "click Button1", "wait 1");
 			Assert.Contains("1-Title: Select Correct Name", Shown());
 			Do(player, "click Button1", "wait 1", "click Blue2", "wait 1");
 			Assert.Null(GameObject.Find("Blue2"));
