@@ -865,8 +865,9 @@ public static class Common
 	{
 		SaveTransparencyLevel();
 		SaveTransparecy();
-		// QuizEnabled and Transparency are only written if the key already exists.
-		if (PlayerPrefs.HasKey("QuizEnabled"))
+		// Transparency is only written if its key already exists. QuizEnabled is written if its key
+		// exists or the quiz is off: a missing key means the quiz is offered again.
+		if (PlayerPrefs.HasKey("QuizEnabled") || !QuizEnabled)
 		{
 			PlayerPrefs.SetInt("QuizEnabled", QuizEnabled ? 1 : 0);
 		}

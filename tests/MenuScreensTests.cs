@@ -86,6 +86,11 @@ public class MenuScreensTests
 			Assert.Equal("Load scene: GameMenu", s.Lines.Last(l => l.StartsWith("Load scene")));
 			Assert.False(s.HasKey("1_Stars") || s.HasKey("CollectedCrystals"));
 			Assert.Equal(20, s.GetInt("PurchasedCrystals"));
+
+			// The quiz turned off in a level's pause window is saved with the options.
+			s.Set("NextLevel", 61).Set("ShowTutorial", 0).Run("wait 2", "click MenuContinue", "wait 3", "click Flare", "click PauseButton",
+				"click PauseQuiz", "click PauseMenu", "wait 2", "click MenuOptions", "wait 3", "click BackButton", "wait 2");
+			Assert.Equal(0, s.GetInt("QuizEnabled", 1));
 		}
 	}
 
