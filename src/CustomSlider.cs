@@ -290,12 +290,11 @@ public class CustomSlider : MonoBehaviour
 
     public void Init()
     {
-        // For FromValue > 0 this maps the value around a 1.3 offset and differs from the inverse
-        // of OnDrag's formula.
+        // For FromValue > 0 this is the inverse of OnDrag's formula: f..2f maps to 0..2.6.
         if (FromValue > 0)
         {
             _levelSlider.transform.localPosition =
-                new Vector3((_value*SliderLocalLenght - 1.3f)*1.0f/FromValue, _sliderLocPos.y, _sliderLocPos.z);
+                new Vector3((_value - FromValue)*SliderLocalLenght/FromValue, _sliderLocPos.y, _sliderLocPos.z);
         }
         else
         {

@@ -91,6 +91,14 @@ public class MenuScreensTests
 			s.Set("NextLevel", 61).Set("ShowTutorial", 0).Run("wait 2", "click MenuContinue", "wait 3", "click Flare", "click PauseButton",
 				"click PauseQuiz", "click PauseMenu", "wait 2", "click MenuOptions", "wait 3", "click BackButton", "wait 2");
 			Assert.Equal(0, s.GetInt("QuizEnabled", 1));
+
+			// A slider running from 0.25 puts its knob at the start for 0.25, and a drag steps on from there.
+			var player = Open(s, "MenuOptions");
+			var slider = GameObject.Find("SoundLevel").GetComponent<CustomSlider>();
+			slider.FromValue = 0.25f;
+			slider.Value = 0.25f;
+			player.Command("drag SoundLevel/Slider 45 0");
+			Assert.Contains("Sound: 30%", Player.Show());
 		}
 	}
 
