@@ -67,12 +67,12 @@ public class OptionsWindow : MonoBehaviour
         _dlgBox = GUIFactory.Instance.Get<DialogBox>(GUIFactory.Instance.DialogBox, new Vector2(0, 100));
         _msgBox = GUIFactory.Instance.Get<MessageBox>(GUIFactory.Instance.MessageBox);
 
-        // The RestorePurchases button is destroyed before the button list is gathered, so it never
-        // appears in _visualButtons.
+        // The RestorePurchases button is destroyed only at the end of this frame, so the snapshot
+        // below still holds it; walking the snapshot skips destroyed buttons, so it never comes up.
         UnityObject.Destroy(VisualButton.GetButtonByName<ColliderButton>("RestorePurchases").gameObject);
         // This snapshot of every VisualButton is what the reset dialog disables and re-enables
         // later.
-        _visualButtons = UnityObject.FindObjectsOfType(typeof (VisualButton)).Cast<VisualButton>();
+        _visualButtons = UnityObject.FindObjectsOfType(typeof (VisualButton)).Cast<VisualButton>().Where(b => b);
 
         iTween.Init(_backgroundCubeButton.gameObject);
     }
