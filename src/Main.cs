@@ -1302,8 +1302,9 @@ public class Main : MonoBehaviour
 
     private static void DoFreeze(bool on)
     {
-        // Outside Play no freeze starts; the switch-off at the end of the timer always runs.
-        if (on && Common.GamePhase != GamePhase.Play)
+        // Outside Play the freeze state is left unchanged, including the switch-off at the end of
+        // the timer.
+        if (Common.GamePhase != GamePhase.Play)
         {
             return;
         }
@@ -1333,6 +1334,9 @@ public class Main : MonoBehaviour
 
         DoFreeze(true);
         yield return new WaitForSeconds(10);
+        // A pause when the timer runs out holds the switch-off until play resumes.
+        while (Common.GamePhase == GamePhase.Pause)
+            yield return null;
         DoFreeze(false);
     }
 
