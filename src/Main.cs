@@ -93,7 +93,7 @@ public class Main : MonoBehaviour
     private int _completeCounter;
 
     private Vector3 _crystalPositionAfterHit;
-    private Vector3 _crystalPositionBeforeHit;
+    private Vector3 _freezeButtonLocalPosition;
     private float _deltaFinger0Y;
     private float _deltaFinger1Y;
     private float _deltaScale;
@@ -179,8 +179,7 @@ public class Main : MonoBehaviour
         // Level 2 (with offset) keeps its scene camera placement instead of auto-positioning.
         if (Common.CurrentLevelWithOffset != 2)
         {
-            CameraAutoposition cameraAutopositionScript = CameraAutoposition.FindInstance();
-            cameraAutopositionScript.AutoPosition();
+            CameraAutoposition.FindInstance().AutoPosition();
         }
         
          var animations = GameObject.Find("SkySphere").transform.FindChildsRecursively("Flare")
@@ -219,7 +218,7 @@ public class Main : MonoBehaviour
         _initY = _camera.transform.position.y;
         _bonusObj = GameObject.FindGameObjectWithTag("Bonus");        
         _light = _camera.transform.Find("MainLight").light;
-        _light.intensity = 1;
+        _light.intensity = Constants.Game.LightIntensity;
         _bonusIndicator = GameObject.FindGameObjectWithTag("Indicator").GetComponent<Indicator>();
 
         HUDUI.PauseButtonClicked += HUDOnPauseButtonClicked;
@@ -241,7 +240,7 @@ public class Main : MonoBehaviour
         Common.CurrentLevelFalls = 0;
         Common.BonusEffecting = BonusEffecting.None;
         Common.BonusQueue.Clear();
-        Common.SaveStatsAtLevelStart(); //Try to fix freeze bonus count
+        Common.SaveStatsAtLevelStart();
 
         SaveCurrentState();
 
@@ -383,7 +382,7 @@ public class Main : MonoBehaviour
                               (_bonusIndicator.transform.position - _camera.transform.position).magnitude);
 
         var v = _camera.camera.ScreenToWorldPoint(fbp);
-        _crystalPositionBeforeHit = _camera.transform.InverseTransformPoint(v);
+        _freezeButtonLocalPosition = _camera.transform.InverseTransformPoint(v);
         _longActingBonusPosition = new Vector3(_bonusIndicator.transform.localPosition.x - 0.38f, _bonusIndicator.transform.localPosition.y, _bonusIndicator.transform.localPosition.z);
 
 
@@ -482,11 +481,11 @@ public class Main : MonoBehaviour
 
                 foreach (Touch t in Input.touches)
                 {
-                    int i = t.fingerId;
+                    int fingerId = t.fingerId;
 
-                    if (hashSet.Add(i))
+                    if (hashSet.Add(fingerId))
                     {
-                        ids.Add(i);
+                        ids.Add(fingerId);
                     }
                 }
 
@@ -896,8 +895,8 @@ public class Main : MonoBehaviour
 
             GUI.skin = Skin;
 
-            GUI.Label(new Rect(Screen.width * 0.45f, Screen.height * 0.005f, Screen.width * Delay, 30), Common.FPSRate.ToString());
-            Common.FPSRate = (int) GUI.HorizontalSlider(new Rect(Screen.width * .1f, Screen.height * .05f, Screen.width * Delay, Screen.height * .05f), Common.FPSRate, 30f, 60f);
+            GUI.Label(new Rect(Screen.width * 0.45f, Screen.height * 0.005f, Screen.width * 0.8f, 30), Common.FPSRate.ToString());
+            Common.FPSRate = (int) GUI.HorizontalSlider(new Rect(Screen.width * .1f, Screen.height * .05f, Screen.width * 0.8f, Screen.height * .05f), Common.FPSRate, 30f, 60f);
         }
     }
 
@@ -1031,7 +1030,7 @@ public class Main : MonoBehaviour
         // One random bonus is placed per 5 blue blocks on phones, or per 10 on tablet and desktop,
         // plus the crystal bonuses. For example, 23 blue blocks on a phone with 1 crystal gives
         // 23/5 + 1 = 5 bonuses. Integer division drops the remainder.
-        int bonusCount = blocks.Length / (DeviceInfo.IsTablet || DeviceInfo.IsDesktop ? 10 : 5) + crystalBonusCount; 
+        int bonusCount = blocks.Length / (DeviceInfo.IsTablet || DeviceInfo.IsDesktop ? 10 : OneBonusForBlocksCount) + crystalBonusCount; 
         var bonusTypes = new List<BonusType>();
         int livesBonusCountInCurrentLevel = 0;
         for (int i = 0; i < bonusCount; i++)
@@ -1143,13 +1142,13 @@ public class Main : MonoBehaviour
         {
             case BonusType.Freeze:
                 Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(348, 342, 0), false);
-                _bonusIndicator.Go(10, .5f);
+                _bonusIndicator.Go(Constants.Game.BonusFreezeSeconds, Constants.Game.BeforeBonusEndSeconds);
                 // The coroutine is started by name so HudOnFreeze can stop it with StopCoroutine.
                 StartCoroutine(FreezeMethodName);
                 break;
             case BonusType.Magnet:
                 Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(0, 247, 10), false);
-                _bonusIndicator.Go(10, .5f);
+                _bonusIndicator.Go(Constants.Game.BonusMagnetSeconds, Constants.Game.BeforeBonusEndSeconds);
                 StartCoroutine(Magnet());
                 break;
             case BonusType.Plus1Life:
@@ -1173,7 +1172,7 @@ public class Main : MonoBehaviour
             case BonusType.ScoreX2:
                 Common.BonusEffecting = BonusEffecting.ScoreX2;
                 Bonus.MoveTo(_longActingBonusPosition, Quaternion.Euler(350, 327, 7), false);
-                _bonusIndicator.Go(10, .5f);
+                _bonusIndicator.Go(Constants.Game.BonusScoreX2Seconds, Constants.Game.BeforeBonusEndSeconds);
                 StartCoroutine(ScoreX2());
                 break;
             case BonusType.Random:
@@ -1333,7 +1332,7 @@ public class Main : MonoBehaviour
         Audio.Instance.PlayAudioClip(FreezeSound, volume: 0.5f);
 
         DoFreeze(true);
-        yield return new WaitForSeconds(10);
+        yield return new WaitForSeconds(Constants.Game.BonusFreezeSeconds);
         // A pause when the timer runs out holds the switch-off until play resumes.
         while (Common.GamePhase == GamePhase.Pause)
             yield return null;
@@ -1386,8 +1385,7 @@ public class Main : MonoBehaviour
     private static Texture2D GetSkybox()
     {
 
-        var stage = (SkyboxType)PlayerPrefs.GetInt("BackgroundIndex", 0);
-        return CommonObject.GetSkybox(stage);
+        return CommonObject.GetSkybox((SkyboxType)PlayerPrefs.GetInt("BackgroundIndex", 0));
     }
 
     private void HudOnFreeze()
@@ -1405,9 +1403,8 @@ public class Main : MonoBehaviour
         Bonus.Stop();
 
         Bonus.Hide();
-        Vector3 currentBonusPosition = _crystalPositionBeforeHit;
-        Bonus.ActivateFreeze(currentBonusPosition, _longActingBonusPosition);
-        _bonusIndicator.Go(10, .5f);
+        Bonus.ActivateFreeze(_freezeButtonLocalPosition, _longActingBonusPosition);
+        _bonusIndicator.Go(Constants.Game.BonusFreezeSeconds, Constants.Game.BeforeBonusEndSeconds);
         StartCoroutine(FreezeMethodName);
 
         Common.RemoveFreeze();
@@ -1473,8 +1470,7 @@ public class Main : MonoBehaviour
             HUDUI.SetFreezeButtonVisibility(false);
             HUDUI.Enabled = false;
 
-            GameObject[] objs = GameObject.FindGameObjectsWithTag("RedFigure");
-            foreach (var obj in objs)
+            foreach (var obj in GameObject.FindGameObjectsWithTag("RedFigure"))
             {
                 obj.rigidbody.useGravity = false;
                 obj.rigidbody.isKinematic = true;
@@ -1499,7 +1495,7 @@ public class Main : MonoBehaviour
             {
                 // In the Original pack each fall costs one star from 3, but never below 1 star.
                 // Other packs give 6 stars for no falls.
-                stars = Mathf.Max(3 - Common.CurrentLevelFalls, 1);
+                stars = Mathf.Max(Constants.Game.StarsQuantity - Common.CurrentLevelFalls, 1);
             }
             else
             {
@@ -1754,7 +1750,7 @@ public class Main : MonoBehaviour
 
         DoMagnet(true);
         HUDUI.SetFreezeButtonVisibility(false);
-        yield return new WaitForSeconds(10);
+        yield return new WaitForSeconds(Constants.Game.BonusMagnetSeconds);
         HUDUI.SetFreezeButtonVisibility(true);
         DoMagnet(false);
     }
@@ -1862,7 +1858,7 @@ public class Main : MonoBehaviour
     {
         Audio.Instance.PlayAudioClip(X2Sound);
         HUDUI.SetFreezeButtonVisibility(false);
-        yield return new WaitForSeconds(10);
+        yield return new WaitForSeconds(Constants.Game.BonusScoreX2Seconds);
         HUDUI.SetFreezeButtonVisibility(true);
         Common.BonusEffecting = BonusEffecting.None;
     }
@@ -1878,7 +1874,7 @@ public class Main : MonoBehaviour
         }
         Audio.Instance.PlayAudioClip(ShuffleBonusSound, Vector3.zero);
 
-        _bonusIndicator.Go(time: 2.0f, warningDelay: 0);
+        _bonusIndicator.Go(time: Constants.Game.BonusShuffleDuration, warningDelay: 0);
 
         var blocks = Block.GetBlocks().ToArray();
 
@@ -1887,9 +1883,7 @@ public class Main : MonoBehaviour
         // then re-creates the same number of crystals, and _freezeBonusCount is set to the number
         // of freezes left.
         int crystalBonusCount = blocks.Count(b => b.BonusType == BonusType.Crystal && b.BonusType != null);
-        int freezeBonusCount = blocks.Count(b => b.BonusType == BonusType.Freeze && b.BonusType != null);
-
-        _freezeBonusCount = freezeBonusCount;
+        _freezeBonusCount = blocks.Count(b => b.BonusType == BonusType.Freeze && b.BonusType != null);
 
         // There are 17 rounds of random blue/red retagging, 0.1 s apart, played as a visible
         // shuffle. Only blue and red blocks take part.
@@ -1917,7 +1911,7 @@ public class Main : MonoBehaviour
                 block.ApplyMaterial();
             }
 
-            yield return new WaitForSeconds(0.1f * Time.timeScale);
+            yield return new WaitForSeconds(Constants.Game.BonusShuffleDelay * Time.timeScale);
         }
 
         int newBlueCount = blocks.Count(b => b != null && b.tag == "BlueFigure");
