@@ -57,7 +57,7 @@ public abstract class Block : MonoBehaviour
                 var block = gameObject.GetComponent<Block>();
                 if (touch)
                 {
-                    score = 10;
+                    score = Constants.Game.BlueBlockScore;
                 }
                 if (Common.GamePhase == GamePhase.Play)
                 {
@@ -95,7 +95,7 @@ public abstract class Block : MonoBehaviour
                 break;
             case "RedFigure":
                 Audio.Instance.PlayAudioClip(Audio.Instance.RedHitSound[UnityEngine.Random.Range(0, Audio.Instance.RedHitSound.Length)], Vector3.zero, false);
-                score = touch ? -10 : -30;
+                score = touch ? Constants.Game.TouchedRedBlockScore : Constants.Game.FalledRedBlockScore;
                 Destroy(gameObject);
                 Common.AddScore(score);
                 Common.DecreaseLives();
@@ -233,8 +233,7 @@ public abstract class Block : MonoBehaviour
     public static IList<Block> GetBlocks()
     {
         // Ordered from top to bottom, with inactive objects dropped.
-        var ret = Tags.SelectMany(s => GameObject.FindGameObjectsWithTag(s)).OrderByDescending(y => y.transform.position.y).Where(b => b.active).Select(o => o.GetComponent<Block>()).ToList();
-        return ret;
+        return Tags.SelectMany(s => GameObject.FindGameObjectsWithTag(s)).OrderByDescending(y => y.transform.position.y).Where(b => b.active).Select(o => o.GetComponent<Block>()).ToList();
     }
 
     public static IEnumerable<Block> GetBlueBlocks()

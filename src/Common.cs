@@ -827,7 +827,7 @@ public static class Common
 
 	public static void ResetLives()
 	{
-		_collectedLives = 10;
+		_collectedLives = Constants.Game.AdventureStartLives;
 		PlayerPrefs.SetInt("CollectedLives",_collectedLives);
 	}
 
@@ -844,7 +844,7 @@ public static class Common
 		PlayerPrefs.SetInt("Freezes", Freezes);
 		PlayerPrefs.SetInt("PurchasedLives", _purchasedLives);
 		PlayerPrefs.SetFloat("Version", version);
-		PlayerPrefs.SetInt("CollectedLives", 10);
+		PlayerPrefs.SetInt("CollectedLives", Constants.Game.AdventureStartLives);
 		if (isLevelsUnlocked) UnlockAllLevelsAndPacks();
 		ShowAds = showAds;
 		PlayerPrefs.Save();
@@ -901,7 +901,7 @@ public static class Common
 		// stored.
 		if (Lives < 1)
 		{
-			_collectedLives = 1;
+			_collectedLives = Constants.Game.MinLivesOnLevelStart;
 		}
 		PlayerPrefs.SetInt("CollectedLives", _collectedLives);
 		PlayerPrefs.SetInt("PurchasedLives", _purchasedLives);
@@ -914,7 +914,7 @@ public static class Common
 
 	public static void SetMinLives()
 	{
-		_collectedLives = 1;
+		_collectedLives = Constants.Game.MinLivesOnLevelStart;
 		PlayerPrefs.SetInt("CollectedLives", _collectedLives);
 	}
 
@@ -993,9 +993,9 @@ public static class Common
 		// collider can be hit behind other colliders, because all hits are checked.
 		RaycastHit[] hits = Physics.RaycastAll(ray, Camera.mainCamera.farClipPlane);
 
-		foreach (RaycastHit t in hits)
+		foreach (RaycastHit hit in hits)
 		{
-			if (t.collider == buttonCollider)
+			if (hit.collider == buttonCollider)
 			{
 				return true;
 			}

@@ -205,7 +205,7 @@ public class Quiz : MonoBehaviour
         // The answer is compared by exact string equality against the tower's description.
         if (TowerName == _towerDialogBox.Answer)
         {
-            Common.AddCollectedCrystals(1);
+            Common.AddCollectedCrystals(Constants.Game.CrystalsForQuiz);
             Common.SaveCrystalStatsAtLevelStart(); 
             HUDUI.CrystalChanged();
             // A per-level PlayerPrefs flag, such as "12_QuizSolved", is what IsSolved reads.
