@@ -144,16 +144,16 @@ public class Purchase : MonoBehaviour
 
         _item = item;
 
-        List<string> titleWords = WrapText2List(item.Title.ToUpper(), TitleWidth);
+        List<string> titleLines = WrapText2List(item.Title.ToUpper(), TitleWidth);
         // Each extra title line pushes the description down by 0.45 units per line counted, e.g.
         // two lines move it down 0.9.
-        if (titleWords.Count > 1)
+        if (titleLines.Count > 1)
         {
             // Runs before the null check on DescriptionMesh below, so a multi-line title needs
             // that mesh assigned.
-            DescriptionMesh.transform.Translate(0, -0.450f*titleWords.Count, 0);
+            DescriptionMesh.transform.Translate(0, -0.450f*titleLines.Count, 0);
         }
-        TitleMesh.text = string.Join("\n", titleWords.ToArray());
+        TitleMesh.text = string.Join("\n", titleLines.ToArray());
 
         if (DescriptionMesh != null)
         {
@@ -203,13 +203,13 @@ public class Purchase : MonoBehaviour
             }
         }
 
-        GameObject icon1 = Icon;
+        GameObject oldIcon = Icon;
         // Destroy only takes effect at frame end, so the old icon's transform can still be read
         // below.
-        Destroy(icon1);
+        Destroy(oldIcon);
 
-        icon.transform.position = icon1.transform.position;
-        icon.transform.rotation = icon1.transform.rotation;
+        icon.transform.position = oldIcon.transform.position;
+        icon.transform.rotation = oldIcon.transform.rotation;
         icon.transform.parent = gameObject.transform;
         icon.name = "Icon";
 
@@ -219,9 +219,9 @@ public class Purchase : MonoBehaviour
         // sale label and description move by smaller factors to keep their places.
         if (enlarged)
         {
-            var c = (BoxCollider)collider;
-            c.size = new Vector3(c.size.x, c.size.y*2, c.size.z);
-            c.center = new Vector3(c.center.x, -4.4f, c.center.z );
+            var boxCollider = (BoxCollider)collider;
+            boxCollider.size = new Vector3(boxCollider.size.x, boxCollider.size.y*2, boxCollider.size.z);
+            boxCollider.center = new Vector3(boxCollider.center.x, -4.4f, boxCollider.center.z );
 
             BuyButton.transform.localPosition = new Vector3(BuyButton.transform.localPosition.x,
                                                             BuyButton.transform.localPosition.y*2,

@@ -144,10 +144,8 @@ public class PurchaseService : MonoBehaviour
         // Throws for an id with no entry in Icons, so every new product id needs an icon mapping.
         PurchaseIcon icon = Icons[id];
 
-        var item = new PurchaseItem(title, description, id, price, icon, order,
-                                    isReal, sale, currencyCode);
-
-        return item;
+        return new PurchaseItem(title, description, id, price, icon, order,
+                                isReal, sale, currencyCode);
     }
 
     public static void ClearPurchases()

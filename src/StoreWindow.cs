@@ -202,19 +202,19 @@ public class StoreWindow : MonoBehaviour
 		RecommendViaSocial.Instance.enabled = false;
 		if (succeeded)
 		{
-			Common.AddPurchasedCrystals(100);
+			Common.AddPurchasedCrystals(Constants.Game.CrystalsForBroadcastRecommend);
 			Common.RecommendedSocials += (int)socialNetwork;
 			if (Common.RecommendedSocials == 3)
 			{
-				var watchForHelpPurchase = PurchaseService.Items.First(i => i.InAppId == "com.briritec.crystaltower.earncrystal");
-				if (watchForHelpPurchase != null)
+				var earnCrystalItem = PurchaseService.Items.First(i => i.InAppId == "com.briritec.crystaltower.earncrystal");
+				if (earnCrystalItem != null)
 				{
-					var obj = GameObject.FindGameObjectWithTag("EarnCrystalPurchase");
-					var purchase = obj.GetComponent<Purchase>();
+					var earnCrystalObject = GameObject.FindGameObjectWithTag("EarnCrystalPurchase");
+					var purchase = earnCrystalObject.GetComponent<Purchase>();
 					_cameraMinYPosition += purchase.PurchaseObjectHeight + ItemsSpace.y*2 + .1f;
 					_camera.transform.position = new Vector3(_camera.transform.position.x, _cameraMinYPosition,
 						_camera.transform.position.z);
-					Destroy(obj);
+					Destroy(earnCrystalObject);
 					Destroy(GameObject.FindGameObjectWithTag("EarnCrystalPurchaseDelimiter"));
 				}
 			}
@@ -248,13 +248,13 @@ public class StoreWindow : MonoBehaviour
 		Instantiate(DelimiterPrefab, _currentGamePurchasePosition, Quaternion.identity);
 		_currentGamePurchasePosition -= new Vector3(0f, .1f, 0f);
 		_currentGamePurchasePosition -= ItemsSpace;
-		PurchaseService.PurchaseItem firstReal = null;
+		PurchaseService.PurchaseItem earnCrystalItem = null;
 		_firsRealPurchasePositionNoInternet = _currentRealPurchasePosition - new Vector3(0f, 5f, 0f); 
 		foreach (var item in items)
 		{
 			if (item.InAppId == "com.briritec.crystaltower.earncrystal")
 			{
-				firstReal = item;
+				earnCrystalItem = item;
 				continue;
 			}
 			if (item.InAppId == "com.briritec.crystaltower.unlockall" && Common.IsLevelsUnlocked) continue;
@@ -271,9 +271,9 @@ public class StoreWindow : MonoBehaviour
 
 			InstantiatePurchaseItem(item);
 		}
-		if (firstReal != null && Common.RecommendedSocials < 3)
+		if (earnCrystalItem != null && Common.RecommendedSocials < 3)
 		{
-			InstantiatePurchaseItem(firstReal, "EarnCrystalPurchase");
+			InstantiatePurchaseItem(earnCrystalItem, "EarnCrystalPurchase");
 		}
 		_currentGamePurchasePosition -= ItemsSpace * 1.5f;
 		_currentRealPurchasePosition -= ItemsSpace * 1.5f;
@@ -393,8 +393,8 @@ public class StoreWindow : MonoBehaviour
 			CurrentPurchaseItem = null;
 		}
 
-		var prefab = (GameObject)Instantiate(PurchasePrefab, CurrentPurchasePosition, Quaternion.identity);
-		var purchase = prefab.GetComponent<Purchase>();
+		var purchaseObject = (GameObject)Instantiate(PurchasePrefab, CurrentPurchasePosition, Quaternion.identity);
+		var purchase = purchaseObject.GetComponent<Purchase>();
 		purchase.Init(purchaseItem,
 			(GameObject)
 			Instantiate(
@@ -425,14 +425,14 @@ public class StoreWindow : MonoBehaviour
 			return;
 		}
 		delimiter.tag = newTag + "Delimiter";
-		prefab.tag = newTag;
+		purchaseObject.tag = newTag;
 	}
 
 	private void PurchaseOnBuyClicked(Purchase sender)
 	{
-		string type = sender.IsReal ? "Store1_Purchase" : "Store1_Buy";
+		string eventName = sender.IsReal ? "Store1_Purchase" : "Store1_Buy";
 		var parameters = new Dictionary<string, string> {{"Purchase", sender.Title}};
-		Flurry.LogEventWithParameters(type, parameters);
+		Flurry.LogEventWithParameters(eventName, parameters);
 		StartCoroutine(OnPurchaseBuyClickedCoroutine(sender));
 	}
 
