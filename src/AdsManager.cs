@@ -169,8 +169,8 @@ public class AdsManager : MonoBehaviour
 
     IEnumerator GetIdsFromService()
     {
-        var format = string.Format(BriritecAdsServiceFormat, BriritecId);
-        var request = new WWW(format);
+        var url = string.Format(BriritecAdsServiceFormat, BriritecId);
+        var request = new WWW(url);
         yield return request;
 
         if (!string.IsNullOrEmpty(request.text))
@@ -283,14 +283,14 @@ public class AdsManager : MonoBehaviour
         _new = true;
     }
 
-    private void AdsServerAdvertisementReady(Advertisement obj)
+    private void AdsServerAdvertisementReady(Advertisement advertisement)
     {
-        if (_advertisement.Url == obj.Url)
+        if (_advertisement.Url == advertisement.Url)
             return;
 
         _new = true;
         _loadNew = false;
-        _advertisement = obj;
+        _advertisement = advertisement;
 
         _height = (int)Math.Min(_advertisement.Texture.height, MaxHeight * Screen.height);
         _height = Mathf.Max(_height, (int)((DeviceInfo.IsTablet ? 0.06f : 0.08f) * Screen.height));

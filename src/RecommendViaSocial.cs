@@ -111,9 +111,9 @@ public class RecommendViaSocial : MonoBehaviour
         _authorization = true;
         // Polls every 5 s, up to 60 failed attempts, about 5 minutes; closing the message box
         // stops it.
-        int index = 60;
+        int attemptsLeft = 60;
         string tokenKey = string.Empty;
-        while (_authorization && index > 0)
+        while (_authorization && attemptsLeft > 0)
         {
             yield return new WaitForSeconds(5);
             string url = SocialRecommendManager.Instance.BriritecAuthorizationService + "?social=" + _social.SocialName + "&guid=" + _social.Guid;
@@ -123,7 +123,7 @@ public class RecommendViaSocial : MonoBehaviour
             Debug.Log(www.error);
             if (!string.IsNullOrEmpty(www.error) || string.IsNullOrEmpty(www.text))
             {
-                index--;
+                attemptsLeft--;
             }
             else
             {
@@ -193,9 +193,9 @@ public class RecommendViaSocial : MonoBehaviour
 
     private void SocialPostWindowShow()
     {
-        SocialPostWindow saw = UIPage.GetUIPage<SocialPostWindow>();
-        saw.Closed += SocialPostWindowClosed;
-        saw.Show(_social, "Post", "Cancel", DefaultText);
+        SocialPostWindow postWindow = UIPage.GetUIPage<SocialPostWindow>();
+        postWindow.Closed += SocialPostWindowClosed;
+        postWindow.Show(_social, "Post", "Cancel", DefaultText);
     }
 
     private void SocialPostWindowClosed(UIPageBase sender, object e)
@@ -275,7 +275,7 @@ public class RecommendViaSocial : MonoBehaviour
         if (Finished != null)
         {
             // Reports Undefined when no network was chosen yet.
-            Finished((SocialNetwork) (null == _social ? (int) SocialNetwork.Undefined : (int) _social.SocialNetwork), succedded);
+            Finished(null == _social ? SocialNetwork.Undefined : _social.SocialNetwork, succedded);
             if (null != _social)
             {
                 _social.SetTokenKeyFinished -= SetTokenKeyFinished;

@@ -139,7 +139,6 @@ public class SocialRecommendFacebook : SocialRecommendBase
 		if (!string.IsNullOrEmpty(TokenKey))
 			getDictionary.Add("access_token", TokenKey);
 
-		var www = new WWW(GraphUrl + relativePath + SocialRecommendBase.EncodeDictionary(getDictionary, true));
-		return www;
+		return new WWW(GraphUrl + relativePath + SocialRecommendBase.EncodeDictionary(getDictionary, true));
 	}
 }
