@@ -223,11 +223,11 @@ public class Bonus : MonoBehaviour
             Hit(BonusType);
 
         // Flurry analytics
-        var bonusType = "Bonus";
+        var eventName = "Bonus";
         // One "Bonus" event per hit, with the type name as its only parameter.
         var infoHash = new System.Collections.Generic.Dictionary<string, string>();
         infoHash.Add("Type", BonusType.ToString());
-        Flurry.LogEventWithParameters(bonusType, infoHash);
+        Flurry.LogEventWithParameters(eventName, infoHash);
     }
 
     private bool _isMoveTo;

@@ -9,14 +9,14 @@ public class CameraAutoposition : MonoBehaviour
     public void AutoPosition()
     {
         // Assumes at least one block exists; with none, Max and Min get empty arrays.
-        var blocks = Block.GetBlocks().Select(b => b.transform.FindComponentRecursively<MeshFilter>().GetComponent<Renderer>());
+        var renderers = Block.GetBlocks().Select(b => b.transform.FindComponentRecursively<MeshFilter>().GetComponent<Renderer>());
 
-        float maxY = Mathf.Max(blocks.Select(r => r.bounds.max.y).ToArray());
-        float minY = Mathf.Min(blocks.Select(r => r.bounds.min.y).ToArray());
+        float maxY = Mathf.Max(renderers.Select(r => r.bounds.max.y).ToArray());
+        float minY = Mathf.Min(renderers.Select(r => r.bounds.min.y).ToArray());
 
-        float maxX = Mathf.Max(blocks.Select(b => b.bounds.max.x).ToArray());
-        float minX = Mathf.Min(blocks.Select(b => b.bounds.min.x).ToArray());
-        float minZ = Mathf.Min(blocks.Select(b => b.bounds.min.z).ToArray());
+        float maxX = Mathf.Max(renderers.Select(r => r.bounds.max.x).ToArray());
+        float minX = Mathf.Min(renderers.Select(r => r.bounds.min.x).ToArray());
+        float minZ = Mathf.Min(renderers.Select(r => r.bounds.min.z).ToArray());
 
         float CenterY = (maxY + minY) / 2;
 

@@ -168,13 +168,13 @@ public class CustomSlider : MonoBehaviour
         }
 
         // Pixel deltas accumulate until they move at least one step, so slow drags are not lost.
-        _delta += (float) delta.x;
+        _delta += delta.x;
         _sliderPos = _levelSlider.transform.position;
 
-        var tmp2 = Camera.WorldToScreenPoint(_sliderPos);
-        tmp2 = new Vector3(tmp2.x + _delta, tmp2.y, tmp2.z);
+        var sliderScreenPos = Camera.WorldToScreenPoint(_sliderPos);
+        sliderScreenPos = new Vector3(sliderScreenPos.x + _delta, sliderScreenPos.y, sliderScreenPos.z);
 
-        var currentWorldPos = Camera.ScreenToWorldPoint(tmp2).x;
+        var currentWorldPos = Camera.ScreenToWorldPoint(sliderScreenPos).x;
         var currentLocalPos =
             _levelSlider.transform.parent.transform.InverseTransformPoint(currentWorldPos,
                                                                           _levelSlider.transform.parent.transform.
@@ -183,7 +183,7 @@ public class CustomSlider : MonoBehaviour
                                                                               position.z);
 
         // Compared in local units against the position after the last accepted step.
-        var difference = (float) (currentLocalPos.x - _prevX);
+        var difference = currentLocalPos.x - _prevX;
 
         if (Math.Abs(difference) < SliderStep)
         {

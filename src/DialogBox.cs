@@ -108,12 +108,12 @@ public class DialogBox : MessageBox
 
     private void ShowToolbar(bool tweenScaleAndPosition)
     {
-        var buttonSprite = RightButton.GetComponentInChildren<UISprite>();
-        var buttonSprite2 =  LeftButton.GetComponentInChildren<UISprite>();
+        var rightButtonSprite = RightButton.GetComponentInChildren<UISprite>();
+        var leftButtonSprite =  LeftButton.GetComponentInChildren<UISprite>();
         // The right button's sprite height is preferred, then the left's, else 0.
-        var buttonSpriteSizeY = buttonSprite != null
-                                    ? buttonSprite.transform.localScale.y
-                                    : buttonSprite2 != null ? buttonSprite2.transform.localScale.y : 0;
+        var buttonSpriteSizeY = rightButtonSprite != null
+                                    ? rightButtonSprite.transform.localScale.y
+                                    : leftButtonSprite != null ? leftButtonSprite.transform.localScale.y : 0;
         // Puts the toolbar below the background, e.g. background 200 and button 60 give y -(100 +
         // 30) = -130.
         ShowToolbarPosition = new Vector3(0, -(BackgroundSprite.transform.localScale.y * 0.5f + buttonSpriteSizeY * 0.5f), 0);

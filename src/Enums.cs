@@ -9,8 +9,7 @@ public class EnumDescription
 	/// </summary>
 	public static EnumDescriptionAttribute GetAttributes(Enum e)
 	{
-		var attributes = (EnumDescriptionAttribute) Attribute.GetCustomAttribute(e.GetType().GetField(e.ToString()), typeof(EnumDescriptionAttribute));
-		return attributes;
+		return (EnumDescriptionAttribute) Attribute.GetCustomAttribute(e.GetType().GetField(e.ToString()), typeof(EnumDescriptionAttribute));
 	}
 
 	private class EnumDescriptionCompare : IComparer

@@ -68,8 +68,7 @@ public class FPS : MonoBehaviour
 		{
 			// Example: 30 frames at 0.0167 s each sum to about 1800, giving 60 FPS.
 			_fps = _accum / _frames;
-			var format = string.Format("{0:F2} FPS", _fps);
-			guiText.text = format;
+			guiText.text = string.Format("{0:F2} FPS", _fps);
 			// Under 10 is red, under 30 yellow, otherwise green.
 			if (_fps < 30)
 				guiText.material.color = _fps < 10 ? Color.red : Color.yellow;

@@ -58,7 +58,6 @@ public class GameOverWindow : MonoBehaviour {
 		Flurry.LogEventWithParameters(EVENT_NAME, parameters);
 
         var gui = NGUITools.AddChild(uiPanel.gameObject, prefab.gameObject);
-        var win = gui.GetComponent<GameOverWindow>();
-        return win;
+        return gui.GetComponent<GameOverWindow>();
     }
 }

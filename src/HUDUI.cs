@@ -170,11 +170,11 @@ public class HUDUI : MonoBehaviour
         }
     }
 
-    private static void OnIconClicked(StoreHUD.StoreHUDButton obj)
+    private static void OnIconClicked(StoreHUD.StoreHUDButton icon)
     {
         if (IconClicked != null)
         {
-            IconClicked(obj);
+            IconClicked(icon);
         }
     }
 
@@ -212,8 +212,7 @@ public class HUDUI : MonoBehaviour
         ScoreLabel.text = string.Format(ScoreFormat, Common.GlobalScore + Common.CurrentLevelScore);
         // A positive amount gets a plus sign, and a negative one keeps its minus; for example 5
         // shows "+5" and -3 shows "-3".
-        var showScore = (amount > 0 ? string.Format("+{0}", amount) : amount.ToString(CultureInfo.InvariantCulture));
-        _showScore = showScore;
+        _showScore = (amount > 0 ? string.Format("+{0}", amount) : amount.ToString(CultureInfo.InvariantCulture));
         if (string.IsNullOrEmpty(_showScore)) return;
         UILabel scoreLabel;
                
@@ -295,9 +294,9 @@ public class HUDUI : MonoBehaviour
     /// <summary>
     /// Only non-positive changes animate here; increases are animated through BonusOnHided.
     /// </summary>
-    private void CommonOnLivesChanged(int i, int i1)
+    private void CommonOnLivesChanged(int amount, int total)
     {
-        if (i > 0) return;
+        if (amount > 0) return;
         LivesDecreased();
     }
 

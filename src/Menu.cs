@@ -561,13 +561,13 @@ public class Menu : MonoBehaviour
 
     #region LoadTheLevel
 
-    private IEnumerator LoadTheLevel(GameObject obj, string level)
+    private IEnumerator LoadTheLevel(GameObject button, string level)
     {
         // The clicked button is replaced by debris, the rest leave, and "Loading..." is shown. The
         // 1.5 s wait lets this play before the scene changes.
-        GameObject debris = (GameObject)Instantiate(DebrisPrefab, obj.transform.position, Quaternion.identity);
+        GameObject debris = (GameObject)Instantiate(DebrisPrefab, button.transform.position, Quaternion.identity);
         debris.GetComponent<Debris>().Go("BlueFigure");
-        Destroy(obj);
+        Destroy(button);
         Animate();
         _loading.Title = "Loading...";
         _loading.Show();

@@ -43,8 +43,7 @@ public class MessageBoxUIPage : UIPageBase
                          font = Parent.Fonts[fontIndex],
                      };
 
-        var height = _customBtnStyle.CalcHeight(new GUIContent(message), _textWidth);
-        _height = (int) height;
+        _height = (int) _customBtnStyle.CalcHeight(new GUIContent(message), _textWidth);
         // The box sits at 10% of the free vertical space, not centred.
         _top = (int) ((Screen.height - _height) * 0.1f);
         _message = message;

@@ -67,12 +67,12 @@ public static class MonoBehaviourExtensions
         }
         _usedInts.Add(current);
 
-        var tmp = current;
-        while (_usedInts.Any(i=>i == tmp))
+        var next = current;
+        while (_usedInts.Any(i=>i == next))
         {
-            tmp = UnityEngine.Random.Range(min, max);
+            next = UnityEngine.Random.Range(min, max);
         }
-        return tmp;
+        return next;
     }
 
     /// <summary>
@@ -85,18 +85,18 @@ public static class MonoBehaviourExtensions
         {
             return string.Empty;
         }
-        System.Text.StringBuilder r = new System.Text.StringBuilder();
+        System.Text.StringBuilder builder = new System.Text.StringBuilder();
         foreach (char c in str)
         {
-            if (Char.IsUpper(c) && r.Length > 0)
+            if (Char.IsUpper(c) && builder.Length > 0)
             {
-                r.Append(" " + c);
+                builder.Append(" " + c);
             }
             else
             {
-                r.Append(c);
+                builder.Append(c);
             }
         }
-        return r.ToString();
+        return builder.ToString();
     }
 }

@@ -117,9 +117,7 @@ public class OptionsWindow : MonoBehaviour
     {
         // A click is ignored while a rotation is still running, so each turn finishes before the
         // next one starts.
-        var count = iTween.Count(_backgroundCubeButton.gameObject);
-
-        if (count > 0)
+        if (iTween.Count(_backgroundCubeButton.gameObject) > 0)
         {
             return;
         }

@@ -10,8 +10,7 @@ public class Sale : MonoBehaviour
     private void Awake()
     {
         // Copies the material so only this renderer turns red.
-        var m = new Material(base.renderer.material) {color = Color.red};
-        base.renderer.material = m;
+        base.renderer.material = new Material(base.renderer.material) {color = Color.red};
     }
 
     // ReSharper restore UnusedMember.Local

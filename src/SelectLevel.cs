@@ -72,10 +72,10 @@ public class SelectLevel : MonoBehaviour
 		for (var k = 0; k < Common.LevelsCount; k++)
 		{
 			// Level k goes to column k%3 and row k/3, e.g. k=4 gives x=0, y=2.4-1.2=1.2.
-			var n = Instantiate(LevelCubePrefab,
+			var cubeObject = Instantiate(LevelCubePrefab,
 				new Vector3(-1.3f + 1.3f*(k%3), 2.4f - 1.2f*(k/3), 0f),
 				Quaternion.Euler(0, 180, 0)) as GameObject;
-			var cube = n.GetComponent<LevelCube>();
+			var cube = cubeObject.GetComponent<LevelCube>();
 			var level = k + 1;
 			// Stars are stored under the global level number (pack offset plus level), and -1
 			// means no entry has been saved.

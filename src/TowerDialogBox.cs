@@ -28,19 +28,19 @@ public class TowerDialogBox : DialogBox
 
         // All checkboxes start unchecked and hidden before base.Awake runs, so the base sees the
         // hidden state.
-        _checkbox1 = (UICheckbox)transform.FindChildRecursively("Checkbox1").GetComponent<UICheckbox>();
+        _checkbox1 = transform.FindChildRecursively("Checkbox1").GetComponent<UICheckbox>();
         _checkbox1.isChecked = false;
         _checkbox1.gameObject.SetActiveRecursively(false);
         
-        _checkbox2 = (UICheckbox)transform.FindChildRecursively("Checkbox2").GetComponent<UICheckbox>();
+        _checkbox2 = transform.FindChildRecursively("Checkbox2").GetComponent<UICheckbox>();
         _checkbox2.isChecked = false;
         _checkbox2.gameObject.SetActiveRecursively(false);
 
-        _checkbox3 = (UICheckbox)transform.FindChildRecursively("Checkbox3").GetComponent<UICheckbox>();
+        _checkbox3 = transform.FindChildRecursively("Checkbox3").GetComponent<UICheckbox>();
         _checkbox3.isChecked = false;
         _checkbox3.gameObject.SetActiveRecursively(false);
         
-        _checkboxDontShowAgain = (UICheckbox)transform.FindChildRecursively("CheckboxDontShowAgain").GetComponent<UICheckbox>();
+        _checkboxDontShowAgain = transform.FindChildRecursively("CheckboxDontShowAgain").GetComponent<UICheckbox>();
         _checkboxDontShowAgain.isChecked = false;
         _checkboxDontShowAgain.gameObject.SetActiveRecursively(false);
 
