@@ -1,49 +1,54 @@
-using System;
-using System.Collections;
-
-public class EnumDescription
+public enum SkyboxType
 {
-	/// <summary>
-	/// Returns null when the enum value has no EnumDescriptionAttribute, or when the value is not a
-	/// declared name, for example a combined flag.
-	/// </summary>
-	public static EnumDescriptionAttribute GetAttributes(Enum e)
-	{
-		return (EnumDescriptionAttribute) Attribute.GetCustomAttribute(e.GetType().GetField(e.ToString()), typeof(EnumDescriptionAttribute));
-	}
-
-	private class EnumDescriptionCompare : IComparer
-	{
-		/// <summary>
-		/// Sorts enum values by the text of their attribute. A value without the attribute will
-		/// throw, because its attribute is null.
-		/// </summary>
-		int IComparer.Compare(object x, object y)
-		{
-			Enum a = (Enum) x;
-			Enum b = (Enum) y;
-
-			var attribA = GetAttributes(a);
-			var attribB = GetAttributes(b);
-
-			return attribA.Description.CompareTo(attribB.Description);
-		}
-	}
+    Random,
+    BlueBlocks,
+    RedFlower,
+    BlackAndWhite,
+    Green,
+    Violet
 }
 
-[AttributeUsage(AttributeTargets.Field)]
-public class EnumDescriptionAttribute : Attribute
+public enum BannerNetwork { Millenial, Admob, Inneractive, Jumptap, MyDas }
+
+public enum LevelPack
 {
-	private readonly string _description = string.Empty;
+    [EnumDescription("Crystal Towers")]
+    General,
+    [EnumDescription("US Towers")]
+    USATowers,
+    [EnumDescription("World Towers")]
+    WorldTowers,
+    MoreLevels,
+    FullVersion
+}
 
-	public EnumDescriptionAttribute(string description)
-	{
-		_description = description;
-	}
+public enum Platform
+{
+    Desktop,
+    IOS,
+    Android
+}
 
-	public string Description
-	{
-		get { return _description; }
-	}
+public enum SocialNetwork
+{
+    /// <summary>
+    /// Undefined (0) names no network; Facebook starts at 1, so Twitter is 2 and All is 3.
+    /// </summary>
+    Undefined = 0,
+    Facebook=1,
+    Twitter,
+    All
+}
 
+public enum TwitterPhase
+{
+    NonAutorized,
+    PinRequested,
+    Autorized
+}
+
+public enum Results
+{
+    Yes,
+    No
 }
