@@ -70,7 +70,8 @@ public class Audio : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes a throwaway source per call. Level and mute are read from Common once, at start.
+    /// Makes a throwaway source per call. Its level (Common's sound level times volume) and mute
+    /// are read from Common once, at start.
     /// Listed sounds are cleaned up by RemoveSound, others by a timed Destroy.
     /// </summary>
     public void PlayAudioClip(AudioClip clip, Vector3 position = default(Vector3), bool addToList = false, float volume = 1f, bool dontDestroy = false)
@@ -79,7 +80,7 @@ public class Audio : MonoBehaviour
         go.transform.position = position;
         AudioSource audioSource = go.AddComponent<AudioSource>();
         audioSource.clip = clip;
-        audioSource.volume = Common.SoundLevel;
+        audioSource.volume = Common.SoundLevel * volume;
         if (dontDestroy) DontDestroyOnLoad(go);
         if (!Common.Sound) audioSource.mute = true;
         audioSource.Play();

@@ -90,6 +90,8 @@ public class LevelTests
 			player.Command("wait 3");
 
 			Catch(player, BonusType.Freeze);
+			var freezeSound = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Single(a => a.clip == Main.Instance.FreezeSound);
+			Assert.Equal(Common.SoundLevel * 0.5f, freezeSound.volume, 3);
 			Assert.All(Block.GetBlocks(), b => Assert.True(b.IsFrozen));
 			Assert.Null(GameObject.Find("FreezeButton"));
 			player.Command("wait 10.5");
