@@ -166,7 +166,7 @@ public class PauseWindow : MonoBehaviour
             Quiz.transform.FindChildRecursively("Label").localScale = new Vector3(22.0f, 22.0f, 1.0f);
 
             Sounds.transform.localPosition = new Vector2(-30.0f, Sounds.transform.localPosition.y);
-            // Uses the Sounds y on purpose-or-not; Opacity ends up on the same row as Sounds.
+            // Opacity takes the Sounds y, so it sits on the same row as Sounds.
             Opacity.transform.localPosition = new Vector2(30.0f, Sounds.transform.localPosition.y);
         }
     }
