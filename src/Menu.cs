@@ -215,7 +215,8 @@ public class Menu : MonoBehaviour
 
         CubeRainGenerator.Instance.Run(new Vector3(-1, 17, 12.5f), 2, 1.5f);
 
-        StartCoroutine(StartAnimation());
+        // Started by name, so Animate can stop it.
+        StartCoroutine("StartAnimation");
 
 
         _loading = GUIFactory.Instance.Get<MessageBox>(GUIFactory.Instance.MessageBox);
@@ -274,11 +275,10 @@ public class Menu : MonoBehaviour
     /// <returns></returns>
     private IEnumerator StartAnimation()
     {
-        // Buttons that bob later. The exit button is left out, so it slides in but never bobs. Once
-        // the leave animation has started (a tap during the first second), no tween starts here.
+        // Buttons that bob later. The exit button is left out, so it slides in but never bobs.
         var objects = new List<GameObject>();
         //Buttons
-        if (_newGameButton != null && !_animating)
+        if (_newGameButton != null)
         {
             objects.Add(_newGameButton);
             //tween and position
@@ -287,48 +287,48 @@ public class Menu : MonoBehaviour
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_continueButton != null && !_animating)
+        if (_continueButton != null)
         {
             objects.Add(_continueButton);
             iTween.MoveTo(_continueButton, iTween.Hash("position", new Vector3(2.111f, _continueButton.transform.position.y, _continueButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_storeButton != null && !_animating)
+        if (_storeButton != null)
         {
             objects.Add(_storeButton);
             iTween.MoveTo(_storeButton, iTween.Hash("position", new Vector3(2.111f, _storeButton.transform.position.y, _storeButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_optionsButton != null && !_animating)
+        if (_optionsButton != null)
         {
             objects.Add(_optionsButton);
             iTween.MoveTo(_optionsButton, iTween.Hash("position", new Vector3(2.111f, _optionsButton.transform.position.y, _optionsButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_helpButton != null && !_animating)
+        if (_helpButton != null)
         {
             objects.Add(_helpButton);
             iTween.MoveTo(_helpButton, iTween.Hash("position", new Vector3(2.111f, _helpButton.transform.position.y, _helpButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_moreButton != null && !_animating)
+        if (_moreButton != null)
         {
             objects.Add(_moreButton);
             iTween.MoveTo(_moreButton, iTween.Hash("position", new Vector3(2.111f, _moreButton.transform.position.y, _moreButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_exitButton != null && !_animating)
+        if (_exitButton != null)
         {
             iTween.MoveTo(_exitButton, iTween.Hash("position", new Vector3(_exitCoord.x, _exitButton.transform.position.y, _exitButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
             yield return new WaitForSeconds(0.05f);
         }
 
-        if (_fullVersionButton != null && !_animating)
+        if (_fullVersionButton != null)
         {
             objects.Add(_fullVersionButton);
             iTween.MoveTo(_fullVersionButton, iTween.Hash("position", new Vector3(_fullVersionXCoord, _fullVersionButton.transform.position.y, _fullVersionButton.transform.position.z), "time", 0.6f, "easetype", iTween.EaseType.easeOutBack));
@@ -338,7 +338,7 @@ public class Menu : MonoBehaviour
         // Each button is lifted 0.1 over 1 s, one after another.
         foreach (var o in objects)
         {
-            if (!_animating) iTween.MoveBy(o, new Vector3(0, 0.1f, 0), 1);
+            iTween.MoveBy(o, new Vector3(0, 0.1f, 0), 1);
             yield return new WaitForSeconds(0.1f);
         }
 
@@ -593,8 +593,10 @@ public class Menu : MonoBehaviour
     /// </summary>
 	private void Animate()
     {
-        // Stops both Update's hit checks and the bob loop in StartAnimation.
+        // Stops both Update's hit checks and the bob loop in StartAnimation. Stopping StartAnimation
+        // itself keeps a tap during its first second from starting more slide-in or lift tweens.
         _animating = true;
+        StopCoroutine("StartAnimation");
         // Alternates between -16 and +16, so consecutive buttons leave to opposite sides.
         int side = -1;
 
