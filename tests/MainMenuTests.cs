@@ -72,7 +72,14 @@ public class MainMenuTests
 			var player = new Player(s.PrefsPath, RuntimePlatform.WindowsPlayer, _ => { });
 			player.Command("wait 1.7"); // the first cube has fallen into view
 			var cube = Object.FindObjectsOfType(typeof(SimpleBlock)).Cast<SimpleBlock>().First();
-			player.Command("click Cube(Clone)");
+			// Cubes fall within 2 of x -1, partly behind the menu buttons' column (x 0.1 to 4.1), where
+			// a tap goes to the button in front: this one is moved clear of it, to x -2.
+			cube.transform.position += new Vector3(-2 - cube.transform.position.x, 0, 0);
+			// The tap is handled a frame later, when the cube has fallen about half its size further,
+			// so the player taps where it will be then.
+			var velocity = cube.rigidbody.velocity + new Vector3(0, -9.81f * Player.FrameTime, 0);
+			var point = Camera.main.WorldToScreenPoint(cube.transform.position + velocity * Player.FrameTime);
+			player.Command(System.FormattableString.Invariant($"tap {point.x} {point.y}"));
 			Assert.True(cube == null);
 			Assert.NotEmpty(Object.FindObjectsOfType(typeof(Debris)));
 		}
